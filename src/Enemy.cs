@@ -1,0 +1,239 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+/// <summary>
+/// Pursuing enemy that trails the player's motor in z, drifts toward its x, and launches pooled
+/// rockets until killed.
+/// </summary>
+[Serializable]
+public class Enemy : MonoBehaviour
+{
+	public Transform motor;
+	
+	private float strafeDir;
+	
+	private int newStrafeDir;
+	
+	public Transform t;
+	
+	public Rigidbody rb;
+	
+	public AudioSource a;
+	
+	private int index;
+	
+	private Vector3 rPose;
+	
+	public Transform[] rockets;
+	
+	private bool dead;
+	
+	public Transform target;
+	
+	public AudioClip[] enemySounds;
+	
+	public virtual void Start()
+	{
+		// Start runs after OnEnable, so dead is cleared again here for the first spawn.
+		dead = false;
+		index = TitleScript.levelIndex;
+		// Rockets are detached so they fly in world space and are not carried or disabled along
+		// with this enemy.
+		for (int i = 0; i < ((Array)rockets).Length; i++)
+		{
+			rockets[i].parent = null;
+		}
+	}
+	
+	public virtual void OnEnable()
+	{
+		dead = false;
+		// Each re-enable starts a fresh firing loop; the old one ended when dead was set or the
+		// object was disabled.
+		StartCoroutine(Rocket());
+		rb.velocity = Vector3.zero;
+		rb.angularVelocity = Vector3.zero;
+		rb.useGravity = false;
+		t.rotation = Quaternion.identity;
+		// Respawns at a random x in [-20, 19], because the int overload of Random.Range excludes
+		// the upper bound.
+		int num = UnityEngine.Random.Range(-20, 20);
+		Vector3 vector = t.position;
+		vector.x = num;
+		Vector3 vector2 = (t.position = vector);
+		// If the camera was still following this enemy's death, it is handed back to the player.
+		if ((UnityEngine.Object)CameraScript.target == (UnityEngine.Object)t)
+		{
+			CameraScript.target = CameraScript.player;
+		}
+	}
+	
+	public virtual IEnumerator Rocket()
+	{
+		// The random start delay keeps several enemies from firing in the same frame.
+		yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.25f, 2.5f));
+		if ((UnityEngine.Object)CameraScript.target == (UnityEngine.Object)t)
+		{
+			CameraScript.target = CameraScript.player;
+		}
+		while (!dead)
+		{
+			Transform oldMotor = null;
+			if (!CarScript.dead && CameraScript.on)
+			{
+				// Fires only while ahead of the player (z above 5) and while the camera is not
+				// following a rocket.
+				if ((double)t.position.z > (double)5)
+				{
+					if (!(((Component)CameraScript.target).tag == "Rocket"))
+					{
+						for (int i = 0; i < ((Array)rockets).Length; i++)
+						{
+							// Only inactive rockets are reused. After the first launch oldMotor
+							// equals the target, so this check lets only one rocket fire per pass.
+							if (!((Component)rockets[i]).gameObject.activeInHierarchy && (UnityEngine.Object)oldMotor != (UnityEngine.Object)((Component)target).transform)
+							{
+								// Cue for the shake and colour flash that mark an incoming rocket.
+								CameraScript.shakeMgt = 2;
+								CameraScript.bc = Color.red;
+								rPose = t.position;
+								rPose.y = rPose.y + 1;
+								((Component)rockets[i]).gameObject.SetActive(true);
+								rockets[i].position = rPose;
+								rockets[i].rotation = Quaternion.identity;
+								oldMotor = ((Component)target).transform;
+								yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, (float)1));
+							}
+						}
+					}
+				}
+			}
+			// The interval shrinks with the level index; the 0.01 keeps level 0 from dividing by
+			// zero. Level 1 waits about 6.93 s and level 7 about 1 s.
+			yield return new UnityEngine.WaitForSeconds(7 / ((float)index + 0.01f));
+		}
+		yield break;
+	}
+	
+	/// <summary>
+	/// Idempotent kill. The guard stops a second hit from replaying effects or counting the kill
+	/// twice.
+	/// </summary>
+	public virtual void Die()
+	{
+		if (!dead)
+		{
+			dead = true;
+			((Component)this).GetComponent<ParticleSystem>().Play();
+			rb.useGravity = true;
+			rb.freezeRotation = false;
+			// The wreck is thrown up and forward, then dragged back in FixedUpdate until Update
+			// disables it.
+			rb.velocity = new Vector3((float)0, (float)5, (float)80);
+			Vector3 angularVelocity = rb.angularVelocity;
+			angularVelocity.x = UnityEngine.Random.Range(-180, 180);
+			Vector3 vector2 = (rb.angularVelocity = angularVelocity);
+			// Pending rockets vanish with their launcher.
+			for (int i = 0; i < ((Array)rockets).Length; i++)
+			{
+				((Component)rockets[i]).gameObject.SetActive(false);
+			}
+			if (CameraScript.on)
+			{
+				CameraScript.bc = Color.green;
+				CameraScript.shakeMgt = 3;
+			}
+			a.pitch = UnityEngine.Random.Range(0.5f, (float)1);
+			a.volume = UnityEngine.Random.Range(0.75f, (float)1);
+			a.Play();
+			// Kills within 25 units of the motor in x switch to a slow-motion camera on the wreck;
+			// OnDisable restores the time scale.
+			if ((double)UnityEngine.Mathf.Abs(motor.position.x - t.position.x) < (double)25)
+			{
+				CameraScript.target = t;
+				UnityEngine.Time.timeScale = 0.1f;
+			}
+			// Lifetime kill tally kept in PlayerPrefs, counted only while the player is alive.
+			if (!CarScript.dead)
+			{
+				int @int = PlayerPrefs.GetInt("Enemy");
+				@int++;
+				PlayerPrefs.SetInt("Enemy", @int);
+			}
+		}
+	}
+	
+	public virtual void OnDisable()
+	{
+		// Ends the slow motion that Die may have started.
+		UnityEngine.Time.timeScale = (float)1;
+	}
+	
+	public virtual void FixedUpdate()
+	{
+		if (!dead)
+		{
+			// Lateral speed is strafeDir times 150, so the smoothed direction in [-1, 1] gives up
+			// to 150 units per second sideways.
+			float num = strafeDir * 150;
+			Vector3 velocity = rb.velocity;
+			velocity.x = num;
+			Vector3 vector2 = (rb.velocity = velocity);
+			// Damps vertical and angular motion toward zero so hits do not leave the bike bouncing
+			// or spinning.
+			float num2 = UnityEngine.Mathf.Lerp(rb.velocity.y, (float)0, UnityEngine.Time.deltaTime * 10);
+			Vector3 velocity2 = rb.velocity;
+			velocity2.y = num2;
+			Vector3 vector3 = (rb.velocity = velocity2);
+			Vector3 angularVelocity = UnityEngine.Vector3.Lerp(rb.angularVelocity, UnityEngine.Vector3.zero, UnityEngine.Time.deltaTime * 10);
+			rb.angularVelocity = angularVelocity;
+		}
+		else
+		{
+			// While dead, keeps adding backward velocity so the wreck drops behind the player.
+			rb.AddForce(UnityEngine.Vector3.back * (float)500 * UnityEngine.Time.deltaTime, UnityEngine.ForceMode.VelocityChange);
+		}
+	}
+	
+	public virtual void Update()
+	{
+		if (!dead)
+		{
+			float num = UnityEngine.Mathf.Lerp(t.position.y, 1, UnityEngine.Time.deltaTime * 5);
+			Vector3 position = t.position;
+			position.y = num;
+			Vector3 vector2 = (t.position = position);
+			// Eases toward the motor's z, so the enemy keeps pace with the player.
+			float num2 = UnityEngine.Mathf.Lerp(t.position.z, motor.position.z, UnityEngine.Time.deltaTime * 2.5f);
+			Vector3 position2 = t.position;
+			position2.z = num2;
+			Vector3 vector3 = (t.position = position2);
+			// Banks up to 45 degrees toward the side it is steering to.
+			float num3 = UnityEngine.Mathf.LerpAngle(t.eulerAngles.z, (float)(newStrafeDir * 45), UnityEngine.Time.deltaTime);
+			Vector3 eulerAngles = t.eulerAngles;
+			eulerAngles.z = num3;
+			Vector3 vector4 = (t.eulerAngles = eulerAngles);
+			// The chase direction is -1 or +1 (0 only when x matches exactly) and is smoothed
+			// slowly into strafeDir.
+			newStrafeDir = (int)UnityEngine.Mathf.Sign(motor.position.x - t.position.x);
+			strafeDir = UnityEngine.Mathf.Lerp(strafeDir, (float)newStrafeDir, UnityEngine.Time.deltaTime * 0.5f);
+		}
+		else
+		{
+			// The wreck is pooled by disabling it once it falls behind z = -25.
+			if (!((double)t.position.z >= (double)-25))
+			{
+				((Component)this).gameObject.SetActive(false);
+			}
+		}
+	}
+	
+	public virtual void Main()
+	{
+	}
+	
+}

@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+/// <summary>
+/// FPS readout averaged over updateInterval seconds of unscaled time.
+/// </summary>
+[Serializable]
+public class FPS : MonoBehaviour
+{
+	public float updateInterval;
+	
+	private float accum;
+	
+	private int frames;
+	
+	private float timeleft;
+	
+	public Text text;
+	
+	public FPS()
+	{
+		updateInterval = 0.5f;
+	}
+	
+	public virtual void Start()
+	{
+		timeleft = updateInterval;
+	}
+	
+	public virtual void Update()
+	{
+		// Dividing deltaTime by timeScale counts real time, so slow motion does not stretch the
+		// interval. The 0.001 guards against a time scale of zero.
+		timeleft -= UnityEngine.Time.deltaTime / (0.001f + UnityEngine.Time.timeScale);
+		// Scales each frame's rate back to real time before it is averaged.
+		accum += UnityEngine.Time.timeScale / UnityEngine.Time.deltaTime;
+		frames++;
+		if (!((double)timeleft > (double)0))
+		{
+			text.text = RuntimeServices.op_Addition(string.Empty, (accum / (float)frames).ToString("f2"));
+			timeleft = updateInterval;
+			accum = (float)0;
+			frames = 0;
+		}
+	}
+	
+	public virtual void Main()
+	{
+	}
+	
+}

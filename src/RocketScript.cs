@@ -1,0 +1,144 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+/// <summary>
+/// Player rocket. It pops out, then homes on target until it hits an enemy or rock, times out, or
+/// the target gets ahead.
+/// </summary>
+[Serializable]
+public class RocketScript : MonoBehaviour
+{
+	public Transform target;
+	
+	public float damping;
+	
+	public int speed;
+	
+	public AudioClip[] rocketSounds;
+	
+	public Transform explode;
+	
+	public Transform t;
+	
+	public Rigidbody rb;
+	
+	public TrailRenderer tr;
+	
+	private bool follow;
+	
+	private float timer;
+	
+	public virtual void OnEnable()
+	{
+		follow = false;
+		tr.time = (float)0;
+		tr.endWidth = UnityEngine.Random.Range((float)2.5f, (float)5);
+		rb.velocity = Vector3.zero;
+		rb.angularVelocity = Vector3.zero;
+		timer = (float)0;
+		// The int Range(1, 10) gives a damping of 1 to 9, which rises by 10 per second while
+		// homing.
+		damping = UnityEngine.Random.Range(1, 10);
+		speed = UnityEngine.Random.Range(40, 50);
+		StartCoroutine(Activate());
+	}
+	
+	public virtual IEnumerator Activate()
+	{
+		// Waits one frame after enabling so the launch impulse is applied once the physics state
+		// has been reset.
+		yield return null;
+		PlaySound(0);
+		rb.AddForce(new Vector3((float)UnityEngine.Random.Range(-10, 10), 7.5f, UnityEngine.Random.Range(1f, 2.5f)), UnityEngine.ForceMode.Impulse);
+		rb.AddTorque(UnityEngine.Vector3.one * (float)UnityEngine.Random.Range(-360, 360), UnityEngine.ForceMode.VelocityChange);
+		yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.75f, (float)1));
+		// With no active target after the pop-up, it explodes instead of homing.
+		if (!((Component)target).gameObject.activeInHierarchy)
+		{
+			RocketDeath();
+		}
+		else
+		{
+			tr.time = (float)1;
+			follow = true;
+			PlaySound(1);
+			((Component)this).GetComponent<ParticleSystem>().Play();
+			rb.velocity = Vector3.zero;
+			rb.angularVelocity = Vector3.zero;
+		}
+	}
+	
+	public virtual void Update()
+	{
+		if (follow)
+		{
+			timer += UnityEngine.Time.deltaTime;
+			damping += UnityEngine.Time.deltaTime * (float)10;
+			t.Translate(UnityEngine.Vector3.forward * UnityEngine.Time.deltaTime * (float)speed);
+			// The null check guards only the steering. The target is dereferenced again just below
+			// and in Activate.
+			if ((UnityEngine.Object)target != (UnityEngine.Object)null)
+			{
+				Quaternion to = Quaternion.LookRotation(target.position - t.position);
+				t.rotation = UnityEngine.Quaternion.Slerp(t.rotation, to, UnityEngine.Time.deltaTime * damping);
+			}
+		}
+		// Lifetime is 2.5 s of homing. It also dies once the target reaches z of 5 or more.
+		if ((double)timer > (double)2.5f)
+		{
+			RocketDeath();
+		}
+		else
+		{
+			if ((double)target.position.z >= (double)5)
+			{
+				RocketDeath();
+			}
+		}
+	}
+	
+	public virtual void PlaySound(int i)
+	{
+		((Component)this).GetComponent<AudioSource>().clip = rocketSounds[i];
+		((Component)this).GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.75f, 1.1f);
+		((Component)this).GetComponent<AudioSource>().Play();
+	}
+	
+	public virtual void OnCollisionEnter(Collision c)
+	{
+		// Tags are read from the hit object's root, so child colliders count too.
+		if (((Component)c.transform.root).tag == "Enemy")
+		{
+			((Component)c.transform.root).SendMessage("Die");
+			RocketDeath();
+		}
+		else
+		{
+			if (((Component)c.transform.root).tag == "Rock")
+			{
+				RocketDeath();
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Explodes at height 1 and returns the rocket to the pool by disabling it.
+	/// </summary>
+	public virtual void RocketDeath()
+	{
+		explode.position = new Vector3(t.position.x, (float)1, t.position.z);
+		((Component)explode).SendMessage("Boom");
+		follow = false;
+		timer = (float)0;
+		((Component)this).gameObject.SetActive(false);
+	}
+	
+	public virtual void Main()
+	{
+	}
+	
+}

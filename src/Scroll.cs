@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+/// <summary>
+/// Follows the original root's x from outside the hierarchy and self-destructs once that root is
+/// gone.
+/// </summary>
+[Serializable]
+public class Scroll : MonoBehaviour
+{
+	private Transform t;
+	
+	private Transform root;
+	
+	public virtual void Start()
+	{
+		t = ((Component)this).transform;
+		// The root is cached before unparenting, because after unparenting t.root is t itself.
+		root = t.root;
+		t.parent = null;
+	}
+	
+	public virtual void FixedUpdate()
+	{
+		// Unity's overloaded equality reports a destroyed root as null, which triggers the cleanup
+		// branch.
+		if ((UnityEngine.Object)root != (UnityEngine.Object)null)
+		{
+			float x = root.position.x;
+			Vector3 position = t.position;
+			position.x = x;
+			Vector3 vector2 = (t.position = position);
+		}
+		else
+		{
+			UnityEngine.Object.Destroy(((Component)this).gameObject);
+		}
+	}
+	
+	public virtual void Main()
+	{
+	}
+	
+}
