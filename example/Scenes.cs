@@ -189,8 +189,8 @@ public static class Scenes
 
 		var timerObj = Obj("Timer", null, new Vector3(0, 5, 40), typeof(LineRenderer));
 		var timer = timerObj.AddComponent<TimerScript>();
-		var motor = motorObj.AddComponent<MotorScript>();
 		var car = player.AddComponent<CarScript>();
+		var motor = motorObj.AddComponent<MotorScript>();
 
 		// The player's rocket pool.
 		car.rockets = Enumerable.Range(0, 3).Select(i =>

@@ -34,6 +34,18 @@ public abstract class Play : IDisposable
 		Engine.LoadScene(scene);
 	}
 
+	// Starts S01 on a level whose stored record is given (above 1 skips the tutorial).
+	protected static void Level(int level, float record)
+	{
+		PlayerPrefs.SetFloat("NewRecord" + level, record);
+		Load("S01", level);
+		Engine.Frame();
+	}
+
+	protected static BarrierScript Barriers => Find<BarrierScript>();
+	protected static Transform Motor => Engine.Named("Motor").transform;
+	protected static TextMesh Info => Find<TextMesh>("Info");
+
 	protected static void Run(float seconds) => Engine.Run(seconds);
 
 	// Runs frames until the condition holds, for at most the given seconds of game time.
