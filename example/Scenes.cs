@@ -59,8 +59,8 @@ public static class Scenes
 		var root = Obj(name, null, at);
 		return Enumerable.Range(0, 7).Select(i =>
 		{
-			var l = Obj("Letter " + i, root.transform, new Vector3((3 - i) * 0.4f, 0.5f, 0), typeof(MeshRenderer), typeof(BoxCollider));
-			l.transform.localScale = new Vector3(0.35f, 0.35f, 0.35f);
+			var l = Obj("Letter " + i, root.transform, new Vector3((3 - i) * 0.3f, 0.5f, 0), typeof(MeshRenderer), typeof(BoxCollider));
+			l.transform.localScale = new Vector3(0.26f, 0.26f, 0.26f);
 			l.GetComponent<MeshRenderer>().materials = new[] { new Material("face"), new Material("edge") };
 			return l.transform;
 		}).ToArray();

@@ -11,8 +11,8 @@ using Xunit;
 public abstract class Play : IDisposable
 {
 	static bool registered;
-	protected readonly StringWriter log = new StringWriter();
-	readonly TextWriter console = Console.Out;
+	protected readonly StringWriter log = new StringWriter(), errors = new StringWriter();
+	readonly TextWriter console = Console.Out, consoleErrors = Console.Error;
 
 	protected Play()
 	{
@@ -24,9 +24,14 @@ public abstract class Play : IDisposable
 		BridgeScriptNew.once = null;
 		TimerScript.oldM = 0;
 		Console.SetOut(log);
+		Console.SetError(errors);
 	}
 
-	public void Dispose() => Console.SetOut(console);
+	public void Dispose()
+	{
+		Console.SetOut(console);
+		Console.SetError(consoleErrors);
+	}
 
 	protected static void Load(string scene, int level = 0)
 	{
