@@ -308,6 +308,7 @@ public class LevelTests : Play
 		Key(KeyCode.O);
 		Assert.True(CameraScript.on);
 		Assert.InRange(rig.eulerAngles.x, 40, 45);
+		Assert.NotEqual(Vector3.zero, Find<CameraScript>().transform.localEulerAngles);
 		Run(2);
 		Assert.Equal(0, Mathf.DeltaAngle(0, rig.eulerAngles.x), 0);
 	}
