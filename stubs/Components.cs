@@ -9,7 +9,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, orthographicSize = 5f, depth, farClipPlane = 1000f, nearClipPlane = 0.3f;
+		public float fieldOfView = 60f, orthographicSize = 5f, depth, farClipPlane = 1000f;
 		public bool orthographic;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -109,7 +109,6 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public int emitted { get; private set; }
 		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
 		public void Emit(int count) => emitted += count;
 	}
 
@@ -133,8 +132,7 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-		public bool Play() => isPlaying = true;
+		public void Play() { }
 	}
 
 	public class Sprite : Object

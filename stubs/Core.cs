@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -113,7 +112,7 @@ namespace UnityEngine
 			if (!activeInHierarchy) return;
 			bool received = false;
 			foreach (var m in components.OfType<MonoBehaviour>().ToList())
-				if (Engine.Call(m, method, value, true)) received = true;
+				if (Engine.Call(m, method, value)) received = true;
 			if (!received) Debug.LogError($"SendMessage {method} has no receiver!");
 		}
 
@@ -123,7 +122,7 @@ namespace UnityEngine
 			bool received = false;
 			foreach (var g in Engine.Subtree(this).Where(g => g.activeInHierarchy).ToList())
 				foreach (var m in g.components.OfType<MonoBehaviour>().ToList())
-					if (Engine.Call(m, method, value, true)) received = true;
+					if (Engine.Call(m, method, value)) received = true;
 			if (!received) Debug.LogError($"BroadcastMessage {method} has no receiver!");
 		}
 	}
@@ -205,9 +204,6 @@ namespace UnityEngine
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) => Start(routine, null);
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) => Start(routine, null);
-		public Coroutine StartCoroutine(string methodName, object value = null) =>
-			Start((IEnumerator)Engine.Invoke(this, Engine.Find(GetType(), methodName, value != null), value), methodName);
-
 		Coroutine Start(IEnumerator routine, string methodName)
 		{
 			if (!gameObject.activeInHierarchy)
@@ -226,8 +222,6 @@ namespace UnityEngine
 		{
 			foreach (var c in Engine.coroutines.Where(c => c.owner == this && c.methodName == methodName)) c.done = true;
 		}
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 
 		public void StopAllCoroutines()
 		{
@@ -259,8 +253,6 @@ namespace UnityEngine
 		}
 
 		public Transform root => parentT == null ? this : parentT.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int i) => children[i];
 		public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n);
 
 		public Vector3 localPosition { get => localPos; set => localPos = value; }

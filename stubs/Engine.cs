@@ -92,11 +92,10 @@ namespace UnityEngine
 		}
 
 		// Calls the method of that name if the behaviour has one; an IEnumerator runs as its coroutine.
-		internal static bool Call(MonoBehaviour m, string name, object value = null, bool message = false)
+		internal static bool Call(MonoBehaviour m, string name, object value = null)
 		{
 			var method = Find(m.GetType(), name, value != null);
 			if (method == null) return false;
-			if (method.GetParameters().Length == 1 && !message) return false;
 			var result = Invoke(m, method, value);
 			if (result is IEnumerator e) m.StartCoroutine(e);
 			return true;
@@ -172,7 +171,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float fixedDeltaTime => deltaTime;
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)
@@ -181,10 +179,9 @@ namespace UnityEngine
 			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
-			unscaledTime += dt;
 		}
 
-		internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; }
+		internal static void Reset() { deltaTime = unscaledDeltaTime = time = 0; frameCount = 0; }
 	}
 
 	public static class Screen
@@ -219,7 +216,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static void SetInt(string key, int value) => values[key] = value;
 		public static void SetFloat(string key, float value) => values[key] = value;
-		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteAll() => values.Clear();
 		public static IEnumerable<KeyValuePair<string, object>> All => values;
 	}
@@ -227,7 +223,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.Out.WriteLine(message);
-		public static void LogWarning(object message) => Console.Error.WriteLine(message);
 		public static void LogError(object message) => Console.Error.WriteLine(message);
 		public static void LogException(Exception e) => Console.Error.WriteLine(e);
 	}
@@ -263,7 +258,6 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 		public static bool GetMouseButtonDown(int button) => mouseDown[button];
-		public static bool GetMouseButtonUp(int button) => mouseUp[button];
 		// Fire1 is the left button, Fire2 the right.
 		public static bool GetButtonDown(string name) => name == "Fire1" ? mouseDown[0] : name == "Fire2" && mouseDown[1];
 		public static bool GetButtonUp(string name) => name == "Fire1" ? mouseUp[0] : name == "Fire2" && mouseUp[1];

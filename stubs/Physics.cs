@@ -79,16 +79,12 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public Transform transform => collider.transform;
-		public GameObject gameObject => collider.gameObject;
-		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
 		public Transform transform => collider ? collider.transform : null;
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 	}
 
 	public static class Physics
@@ -122,10 +118,8 @@ namespace UnityEngine
 					if (amin.x > bmax.x || bmin.x > amax.x || amin.y > bmax.y || bmin.y > amax.y || amin.z > bmax.z || bmin.z > amax.z) continue;
 					now.Add((a, b));
 					if (touching.Contains((a, b)) || touching.Contains((b, a))) continue;
-					var other = b.GetComponent<Rigidbody>();
-					var relative = body.velocity - (other != null ? other.velocity : Vector3.zero);
-					Send(a.gameObject, new Collision { collider = b, relativeVelocity = relative });
-					Send(b.gameObject, new Collision { collider = a, relativeVelocity = relative });
+					Send(a.gameObject, new Collision { collider = b });
+					Send(b.gameObject, new Collision { collider = a });
 				}
 			}
 			touching.Clear();
@@ -136,7 +130,7 @@ namespace UnityEngine
 		{
 			if (!g.activeInHierarchy) return;
 			foreach (var m in g.components.OfType<MonoBehaviour>().Where(m => m.isActiveAndEnabled).ToList())
-				Engine.Call(m, "OnCollisionEnter", c, true);
+				Engine.Call(m, "OnCollisionEnter", c);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity)
@@ -149,7 +143,7 @@ namespace UnityEngine
 				float d = c.Hit(origin, dir);
 				if (d < 0 || d > maxDistance || d >= best) continue;
 				best = d;
-				hit = new RaycastHit { collider = c, distance = d, point = origin + dir * d };
+				hit = new RaycastHit { collider = c };
 			}
 			return hit.collider != null;
 		}
