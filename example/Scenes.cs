@@ -151,6 +151,8 @@ public static class Scenes
 		cs.gradient_material = new Material("sky");
 
 		// The player's car, its lane leader "Motor" and the point behind it that enemy rockets aim at.
+		// The car sits just past z 5: the enemy eases toward the motor's z from behind, so it can be
+		// shot while still below 5 (RocketScript) and fires once past it (Enemy).
 		var player = Obj("Player", null, new Vector3(0, 0, 5.05f), typeof(ParticleSystem), typeof(AudioSource));
 		var motorObj = Obj("Motor", player.transform, Vector3.zero, typeof(AudioSource));
 		var body = Obj("Car Body", player.transform, Vector3.zero, typeof(MeshRenderer));
