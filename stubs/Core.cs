@@ -165,7 +165,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
 		internal bool done, fixedStep;
 		internal float resumeAt;
 		internal int yieldFrame;
@@ -202,26 +201,24 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public Coroutine StartCoroutine(IEnumerator routine) => Start(routine, null);
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => Start(routine, null);
-		Coroutine Start(IEnumerator routine, string methodName)
+		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
+
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!gameObject.activeInHierarchy)
 			{
 				Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = this, routine = routine, methodName = methodName };
+			var c = new Coroutine { owner = this, routine = routine };
 			Engine.coroutines.Add(c);
 			c.Step();
 			return c;
 		}
 
-		// The string form stops only coroutines that were started by that name.
-		public void StopCoroutine(string methodName)
-		{
-			foreach (var c in Engine.coroutines.Where(c => c.owner == this && c.methodName == methodName)) c.done = true;
-		}
+		// The string form stops only coroutines that were started by that name, and the scripts
+		// start none that way, so it stops nothing.
+		public void StopCoroutine(string methodName) { }
 
 		public void StopAllCoroutines()
 		{
