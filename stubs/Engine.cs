@@ -85,19 +85,17 @@ namespace UnityEngine
 			return methods[(type, name, withValue)] = found;
 		}
 
-		internal static object Invoke(MonoBehaviour m, MethodInfo method, object value)
-		{
-			try { return method.Invoke(m, method.GetParameters().Length == 1 ? new[] { value } : null); }
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
-		}
-
 		// Calls the method of that name if the behaviour has one; an IEnumerator runs as its coroutine.
+		// An exception is logged and the frame goes on.
 		internal static bool Call(MonoBehaviour m, string name, object value = null)
 		{
 			var method = Find(m.GetType(), name, value != null);
 			if (method == null) return false;
-			var result = Invoke(m, method, value);
-			if (result is IEnumerator e) m.StartCoroutine(e);
+			try
+			{
+				if (method.Invoke(m, method.GetParameters().Length == 1 ? new[] { value } : null) is IEnumerator e) m.StartCoroutine(e);
+			}
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			return true;
 		}
 
