@@ -1,5 +1,6 @@
-// Starts the game as the engine would: loads "Bridge", then plays frames at 60 to a second of
-// game time from commands read on standard input, one a line.
+// Starts the game as the engine would: reads PlayerPrefs.txt, loads "Bridge", then plays frames
+// at 60 to a second of game time from commands read on standard input, one a line, and writes
+// PlayerPrefs.txt back when the input ends.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -10,10 +11,13 @@ public static class Program
 	static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 	static bool IsNumber(string s) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
 
+	const string PrefsFile = "PlayerPrefs.txt";
+
 	public static void Main()
 	{
 		Scenes.Register();
 		Engine.SceneLoaded += scene => Console.WriteLine($"== scene {scene}");
+		PlayerPrefs.Load(PrefsFile);
 		Engine.LoadScene("Bridge");
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -46,5 +50,6 @@ public static class Program
 			}
 			Engine.Frame();
 		}
+		PlayerPrefs.Save(PrefsFile);
 	}
 }

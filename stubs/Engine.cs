@@ -4,6 +4,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -216,6 +218,17 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) => values[key] = value;
 		public static void DeleteAll() => values.Clear();
 		public static IEnumerable<KeyValuePair<string, object>> All => values;
+
+		// The device's store, for a host: one "int|float value key" line a key.
+		public static void Load(string path)
+		{
+			if (!File.Exists(path)) return;
+			foreach (var w in File.ReadAllLines(path).Select(line => line.Split(' ', 3)))
+				values[w[2]] = w[0] == "int" ? int.Parse(w[1], CultureInfo.InvariantCulture) : (object)float.Parse(w[1], CultureInfo.InvariantCulture);
+		}
+
+		public static void Save(string path) => File.WriteAllLines(path,
+			values.Select(kv => $"{(kv.Value is int ? "int" : "float")} {Convert.ToString(kv.Value, CultureInfo.InvariantCulture)} {kv.Key}"));
 	}
 
 	public static class Debug
