@@ -224,8 +224,7 @@ namespace UnityEngine.EventSystems
 		public bool IsPointerOverGameObject(int pointerId) =>
 			Over(Input.touches.Where(t => t.fingerId == pointerId).Select(t => (Vector3)t.position).FirstOrDefault());
 
-		static bool Over(Vector3 p) => Engine.objects.Where(o => o.activeInHierarchy)
-			.SelectMany(o => o.components.OfType<UI.Graphic>())
+		static bool Over(Vector3 p) => Engine.Active<UI.Graphic>()
 			.Any(g => g.enabled && g.raycastTarget && g.rectTransform.Contains(p) && g.Groups().All(c => c.blocksRaycasts));
 	}
 }

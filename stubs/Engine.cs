@@ -157,9 +157,12 @@ namespace UnityEngine
 
 		public static GameObject Named(string name) => objects.FirstOrDefault(o => o.name == name);
 
+		// The components of that type on active objects.
+		internal static IEnumerable<T> Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>());
+
 		// Every active text that shows something.
 		public static IEnumerable<string> Texts() =>
-			objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).Select(c =>
+			Active<Component>().Select(c =>
 				c is TextMesh tm && tm.color.a > 0 ? tm.text : c is UI.Text t && t.color.a > 0 && t.Groups().All(g => g.alpha > 0) ? t.text : null)
 			.Where(s => !string.IsNullOrEmpty(s));
 	}

@@ -92,11 +92,9 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-		static List<Collider> Active() => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
-
 		internal static void Step(float dt)
 		{
-			foreach (var rb in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody>()).ToList())
+			foreach (var rb in Engine.Active<Rigidbody>().ToList())
 			{
 				if (rb.isKinematic) continue;
 				if (rb.useGravity) rb.velocity += gravity * dt;
@@ -104,7 +102,7 @@ namespace UnityEngine
 				if (!rb.freezeRotation && rb.angularVelocity != Vector3.zero)
 					rb.transform.rotation = Quaternion.Euler(rb.angularVelocity * (Mathf.Rad2Deg * dt)) * rb.transform.rotation;
 			}
-			var colliders = Active();
+			var colliders = Engine.Active<Collider>().ToList();
 			var now = new HashSet<(Collider, Collider)>();
 			foreach (var a in colliders)
 			{
@@ -138,7 +136,7 @@ namespace UnityEngine
 			hit = default;
 			var dir = direction.normalized;
 			float best = float.PositiveInfinity;
-			foreach (var c in Active())
+			foreach (var c in Engine.Active<Collider>())
 			{
 				float d = c.Hit(origin, dir);
 				if (d < 0 || d > maxDistance || d >= best) continue;
