@@ -342,7 +342,7 @@ public class Crashed : MonoBehaviour
 		var new_sec = Mathf.Floor(new_time * 100) - (new_min * 100); string new_diz_sec = null; if (new_sec >= 10) new_diz_sec = ""; else new_diz_sec = "0"; string new_diz_min = null; if (new_min >= 10) new_diz_min = ""; else new_diz_min = "0";
 
 		// Premier niveau non fini si pas 7.50sc
-		if (TitleScript.levelIndex == 0 && new_min < 7.5f)
+		if (TitleScript.levelIndex == 0 && new_time < 7.5f)
 		{
 			newText = "tap on black";
 		}

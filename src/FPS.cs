@@ -32,11 +32,11 @@ public class FPS : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		// Dividing deltaTime by timeScale counts real time, so slow motion does not stretch the
-		// interval. The 0.001 guards against a time scale of zero.
-		timeleft -= UnityEngine.Time.deltaTime / (0.001f + UnityEngine.Time.timeScale);
-		// Scales each frame's rate back to real time before it is averaged.
-		accum += UnityEngine.Time.timeScale / UnityEngine.Time.deltaTime;
+		// Unscaled time counts real time, so slow motion does not stretch the interval and a
+		// paused game (time scale zero) still updates the readout.
+		timeleft -= UnityEngine.Time.unscaledDeltaTime;
+		// Each frame's rate in real time, before it is averaged.
+		accum += 1 / UnityEngine.Time.unscaledDeltaTime;
 		frames++;
 		if (!((double)timeleft > (double)0))
 		{

@@ -26,6 +26,8 @@ public class TimerScript : MonoBehaviour
 	public Transform lens_t;
 
 	bool on;
+	// Counts the hints started, so that only the latest one clears on.
+	int hints;
 
 	int fSize;
 
@@ -170,8 +172,8 @@ public class TimerScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Callers must stop a running hint with StopInfo first, otherwise an older coroutine can clear
-    /// the on flag early. Update does the fade-in while on is true.
+    /// Only the latest hint clears the on flag when its wait ends, so an older one still waiting
+    /// does not hide it early. Update does the fade-in while on is true.
     /// </summary>
     public IEnumerator Info_Tut(string new_text)
     {
@@ -187,9 +189,11 @@ public class TimerScript : MonoBehaviour
 
         on = true;
 
+        int hint = ++hints;
+
         yield return new WaitForSeconds(2.5f);
 
-        on = false;
+        if (hint == hints) on = false;
 
         yield break;
     }

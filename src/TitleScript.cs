@@ -389,7 +389,7 @@ public class TitleScript : MonoBehaviour {
 				else if (record != 0) {
 					rend [i].materials [0].color = Color.cyan;
 				} else {
-					rend [i].materials [0].color = Color.yellow;
+					rend [i].materials [0].color = Color.green;
 
 					if (i != levelIndex)
 						blinked = i;
@@ -581,7 +581,9 @@ public class TitleScript : MonoBehaviour {
 
 				continue;
 			}
-			else 
+			// Only a tap on no letter takes input again here; once the tapped letter is reached,
+			// current names it and Side_Menu keeps wait true until the menu is open.
+			else if (hit_obj != letters [current])
 				wait = false;
 		}
 	}

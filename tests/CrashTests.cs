@@ -36,8 +36,8 @@ public class CrashTests : Play
 	[Theory]
 	[InlineData(1, 20, 12, "time 12:00<color=cyan>/20:00</color>", 20)]
 	[InlineData(1, 12, 12, "new record 12:00", 12)]
-	[InlineData(0, 5, 7.5f, "tap on black", 7.5f)]
-	[InlineData(0, 5, 8, "new record 08:00", 8)]
+	[InlineData(0, 5, 7.4f, "tap on black", 7.4f)]
+	[InlineData(0, 5, 7.75f, "new record 07:75", 7.75f)]
 	public void TheRunIsKeptUnlessTheBestIsHigher(int level, float best, float run, string text, float stored)
 	{
 		Crash(level, best, run);
