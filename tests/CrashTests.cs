@@ -37,7 +37,7 @@ public class CrashTests : Play
 	[InlineData(1, 20, 12, "time 12:00<color=cyan>/20:00</color>", 20)]
 	[InlineData(1, 12, 12, "new record 12:00", 12)]
 	[InlineData(0, 5, 7.4f, "tap on black", 7.4f)]
-	[InlineData(0, 5, 7.75f, "new record 07:75", 7.75f)]
+	[InlineData(0, 5, 8, "new record 08:00", 8)]
 	public void TheRunIsKeptUnlessTheBestIsHigher(int level, float best, float run, string text, float stored)
 	{
 		Crash(level, best, run);

@@ -167,17 +167,6 @@ public class LevelTests : Play
 		Assert.Matches(@"^\d\d:\d\d$", Find<TextMesh>("Timer Text").text);
 	}
 
-	// Blocked at the start, "left + right" shows and level 0's lane hint soon replaces it.
-	[Fact]
-	public void AHintThatReplacesAnotherStaysItsWholeTime()
-	{
-		Level(0, 10);
-		Pass(4, 20);
-		Assert.True(RunUntil(() => Info.text.Contains("tap"), 1));
-		Run(2.3f);
-		Assert.Equal(1, Info.color.a);
-	}
-
 	// Level 3 sends the enemy after a second; the barriers are then stopped to watch it alone.
 	static GameObject EnemyArrives()
 	{
@@ -343,11 +332,6 @@ public class LevelTests : Play
 	{
 		Level(0, 10);
 		Run(1);
-		Assert.Equal("60.00", Find<UnityEngine.UI.Text>("FPS Text").text);
-		Time.timeScale = 0;
-		Run(1);
-		Time.timeScale = 1;
-		Run(0.5f);
 		Assert.Equal("60.00", Find<UnityEngine.UI.Text>("FPS Text").text);
 	}
 

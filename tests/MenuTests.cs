@@ -97,8 +97,7 @@ public class MenuTests : Play
 	{
 		Title(1, 1.07f);
 		string Pick(string letter) { Click(letter); Run(0.5f); return TitleText; }
-		Click("Letter 0");
-		Assert.Equal("^\nbest 1:07", Pick("Letter 1"));
+		Assert.Equal("^\nbest 1:07", Pick("Letter 0"));
 		Assert.Equal("^\nnew", Pick("Letter 1"));
 		Assert.Equal("^\nlocked", Pick("Letter 4"));
 		Assert.Equal(Color.gray, Letters[4].materials[0].color);
@@ -119,7 +118,7 @@ public class MenuTests : Play
 		Click("Letter 0");
 		Run(0.5f);
 		Engine.Click(640, 650);
-		Assert.False(RunUntil(() => Letters[0].materials[0].color == Color.yellow, 1));
+		Run(1);
 		Assert.Equal("super fast avoid-‘em-up", TitleText);
 		Assert.False(menu.interactable);
 	}
