@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,9 +7,9 @@ using UnityEngine.UI;
 public class BridgeScriptNew : MonoBehaviour
 {
 	[NonSerialized]
-	public static object once;
+	public static bool once;
 
-	private object index;
+	private int index;
 
 	public Camera c;
 
@@ -31,9 +30,9 @@ public class BridgeScriptNew : MonoBehaviour
 		// vSync must be off for targetFrameRate to take effect.
 		QualitySettings.vSyncCount = 0;
 		Application.targetFrameRate = 60;
-		// once starts unset, which ToBool reads as false. The intro therefore plays on the first
-		// visit, and only when no level is selected.
-		if (!RuntimeServices.ToBool(once) && TitleScript.levelIndex <= 0)
+		// once is static and outlives scene loads, so the intro plays on the first visit only, and
+		// only when no level is selected.
+		if (!once && TitleScript.levelIndex <= 0)
 		{
 			once = true;
 			index = -1;
@@ -42,7 +41,7 @@ public class BridgeScriptNew : MonoBehaviour
 		else
 		{
 			index = TitleScript.levelIndex;
-			if (!RuntimeServices.EqualityOperator(index, -1))
+			if (index != -1)
 			{
 				Application.LoadLevelAsync("S01");
 			}

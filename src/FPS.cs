@@ -40,7 +40,7 @@ public class FPS : MonoBehaviour
 		frames++;
 		if (!((double)timeleft > (double)0))
 		{
-			text.text = RuntimeServices.op_Addition(string.Empty, (accum / (float)frames).ToString("f2"));
+			text.text = (accum / frames).ToString("f2");
 			timeleft = updateInterval;
 			accum = (float)0;
 			frames = 0;

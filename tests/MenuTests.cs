@@ -45,7 +45,7 @@ public class MenuTests : Play
 	[InlineData(false, 2, "S01")]
 	public void LaterVisitsAndAChosenLevelGoStraightOn(bool visited, int level, string scene)
 	{
-		BridgeScriptNew.once = visited ? (object)true : null;
+		BridgeScriptNew.once = visited;
 		Load("Bridge", level);
 		Engine.Frame();
 		Assert.Equal(scene, Engine.loadedScene);

@@ -21,7 +21,7 @@ public abstract class Play : IDisposable
 		Social.SignOut();
 		UnityEngine.Random.InitState(7);
 		TitleScript.levelIndex = 0;
-		BridgeScriptNew.once = null;
+		BridgeScriptNew.once = false;
 		TimerScript.oldM = 0;
 		Console.SetOut(log);
 		Console.SetError(errors);
