@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 /// <summary>
 /// FPS readout averaged over updateInterval seconds of unscaled time.
