@@ -120,13 +120,13 @@ public class BarrierScript : MonoBehaviour
 					{
 						newX += 10;
 					}
-					x = motor.transform.position.x + (float)newX * Mathf.Sign(MotorScript.h);
-					z -= (float)newX * 10f;
+					x = motor.transform.position.x + newX * Mathf.Sign(MotorScript.h);
+					z -= newX * 10f;
 				}
 				else
 				{
 					// Integer range -3..2, so the offset is one of -30..20 in steps of 10.
-					x = motor.transform.position.x + (float)UnityEngine.Random.Range(-3, 3) * 10;
+					x = motor.transform.position.x + UnityEngine.Random.Range(-3, 3) * 10;
 				}
 				if (index == 0 && PlayerPrefs.GetInt("BlockedTip") > 0 && !(TimerScript.lvlTimer <= 5f))
 				{
@@ -179,7 +179,7 @@ public class BarrierScript : MonoBehaviour
 					if (!barriers[first].gameObject.activeInHierarchy)
 					{
 						// Skipped while the motor is still at the x used for the last barrier.
-						if (motor.position.x != (float)oldX)
+						if (motor.position.x != oldX)
 						{
 							if (first == 4)
 							{
@@ -277,7 +277,7 @@ public class BarrierScript : MonoBehaviour
 				bStart = true;
 				StartCoroutine_Auto(BarrierSpawn());
 			}
-			if (!eStart && !(TimerScript.lvlTimer <= (float)eDelay))
+			if (!eStart && !(TimerScript.lvlTimer <= eDelay))
 			{
 				eStart = true;
 				StartCoroutine_Auto(EnemySpawn());

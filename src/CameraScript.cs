@@ -497,7 +497,7 @@ public Material material,gradient_material;
 
       cam.clearFlags=CameraClearFlags.Depth;
 
-      cam.cullingMask &= ~((int)(1<<(gradientLayer & 0x1F)));
+      cam.cullingMask &= ~(1<<(gradientLayer & 0x1F));
 
 
 
@@ -547,7 +547,7 @@ public Material material,gradient_material;
 
     gradientPlane = new GameObject("Gradient", typeof(MeshFilter), typeof(MeshRenderer)); 
 
-  ((MeshFilter)gradientPlane.GetComponent(typeof(MeshFilter))).mesh = mesh;
+  gradientPlane.GetComponent<MeshFilter>().mesh = mesh;
 
   gradientPlane.GetComponent<Renderer>().material=mat;
   gradientPlane.layer=gradientLayer;

@@ -640,7 +640,7 @@ public class Crashed : MonoBehaviour
 		else textMesh.characterSize = 0.015f;
 
 		// Shake en cours avec position x des lettres (applique cont)
-		shakeV = new Vector3((float)UnityEngine.Random.Range(-shakeMgt, shakeMgt), (float)180 + UnityEngine.Random.Range(-shakeMgt, shakeMgt), zRandom + x * 10 + UnityEngine.Random.Range(-shakeMgt, shakeMgt)); // shakeMgt requis pour crado
+		shakeV = new Vector3(UnityEngine.Random.Range(-shakeMgt, shakeMgt), 180 + UnityEngine.Random.Range(-shakeMgt, shakeMgt), zRandom + x * 10 + UnityEngine.Random.Range(-shakeMgt, shakeMgt)); // shakeMgt requis pour crado
 
 		// Caméra permettant de cadrer un frustum sur la lettre cliquée
 		c.orthographicSize = Mathf.Lerp(c.orthographicSize, newFOV, Time.deltaTime * 15);

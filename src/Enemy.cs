@@ -41,7 +41,7 @@ public class Enemy : MonoBehaviour
 		index = TitleScript.levelIndex;
 		// Rockets are detached so they fly in world space and are not carried or disabled along
 		// with this enemy.
-		for (int i = 0; i < ((Array)rockets).Length; i++)
+		for (int i = 0; i < rockets.Length; i++)
 		{
 			rockets[i].parent = null;
 		}
@@ -64,7 +64,7 @@ public class Enemy : MonoBehaviour
 		vector.x = num;
 		Vector3 vector2 = (t.position = vector);
 		// If the camera was still following this enemy's death, it is handed back to the player.
-		if ((UnityEngine.Object)CameraScript.target == (UnityEngine.Object)t)
+		if (CameraScript.target == t)
 		{
 			CameraScript.target = CameraScript.player;
 		}
@@ -74,7 +74,7 @@ public class Enemy : MonoBehaviour
 	{
 		// The random start delay keeps several enemies from firing in the same frame.
 		yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.25f, 2.5f));
-		if ((UnityEngine.Object)CameraScript.target == (UnityEngine.Object)t)
+		if (CameraScript.target == t)
 		{
 			CameraScript.target = CameraScript.player;
 		}
@@ -85,26 +85,26 @@ public class Enemy : MonoBehaviour
 			{
 				// Fires only while ahead of the player (z above 5) and while the camera is not
 				// following a rocket.
-				if ((double)t.position.z > (double)5)
+				if (t.position.z > 5)
 				{
-					if (!(((Component)CameraScript.target).tag == "Rocket"))
+					if (!(CameraScript.target.tag == "Rocket"))
 					{
-						for (int i = 0; i < ((Array)rockets).Length; i++)
+						for (int i = 0; i < rockets.Length; i++)
 						{
 							// Only inactive rockets are reused. After the first launch oldMotor
 							// equals the target, so this check lets only one rocket fire per pass.
-							if (!((Component)rockets[i]).gameObject.activeInHierarchy && (UnityEngine.Object)oldMotor != (UnityEngine.Object)((Component)target).transform)
+							if (!rockets[i].gameObject.activeInHierarchy && oldMotor != target.transform)
 							{
 								// Cue for the shake and colour flash that mark an incoming rocket.
 								CameraScript.shakeMgt = 2;
 								CameraScript.bc = Color.red;
 								rPose = t.position;
 								rPose.y = rPose.y + 1;
-								((Component)rockets[i]).gameObject.SetActive(true);
+								rockets[i].gameObject.SetActive(true);
 								rockets[i].position = rPose;
 								rockets[i].rotation = Quaternion.identity;
-								oldMotor = ((Component)target).transform;
-								yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, (float)1));
+								oldMotor = target.transform;
+								yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, 1f));
 							}
 						}
 					}
@@ -112,7 +112,7 @@ public class Enemy : MonoBehaviour
 			}
 			// The interval shrinks with the level index; the 0.01 keeps level 0 from dividing by
 			// zero. Level 1 waits about 6.93 s and level 7 about 1 s.
-			yield return new UnityEngine.WaitForSeconds(7 / ((float)index + 0.01f));
+			yield return new UnityEngine.WaitForSeconds(7 / (index + 0.01f));
 		}
 		yield break;
 	}
@@ -126,31 +126,31 @@ public class Enemy : MonoBehaviour
 		if (!dead)
 		{
 			dead = true;
-			((Component)this).GetComponent<ParticleSystem>().Play();
+			GetComponent<ParticleSystem>().Play();
 			rb.useGravity = true;
 			rb.freezeRotation = false;
 			// The wreck is thrown up and forward, then dragged back in FixedUpdate until Update
 			// disables it.
-			rb.velocity = new Vector3((float)0, (float)5, (float)80);
+			rb.velocity = new Vector3(0, 5, 80);
 			Vector3 angularVelocity = rb.angularVelocity;
 			angularVelocity.x = UnityEngine.Random.Range(-180, 180);
 			Vector3 vector2 = (rb.angularVelocity = angularVelocity);
 			// Pending rockets vanish with their launcher.
-			for (int i = 0; i < ((Array)rockets).Length; i++)
+			for (int i = 0; i < rockets.Length; i++)
 			{
-				((Component)rockets[i]).gameObject.SetActive(false);
+				rockets[i].gameObject.SetActive(false);
 			}
 			if (CameraScript.on)
 			{
 				CameraScript.bc = Color.green;
 				CameraScript.shakeMgt = 3;
 			}
-			a.pitch = UnityEngine.Random.Range(0.5f, (float)1);
-			a.volume = UnityEngine.Random.Range(0.75f, (float)1);
+			a.pitch = UnityEngine.Random.Range(0.5f, 1f);
+			a.volume = UnityEngine.Random.Range(0.75f, 1f);
 			a.Play();
 			// Kills within 25 units of the motor in x switch to a slow-motion camera on the wreck;
 			// OnDisable restores the time scale.
-			if ((double)UnityEngine.Mathf.Abs(motor.position.x - t.position.x) < (double)25)
+			if (UnityEngine.Mathf.Abs(motor.position.x - t.position.x) < 25)
 			{
 				CameraScript.target = t;
 				UnityEngine.Time.timeScale = 0.1f;
@@ -168,7 +168,7 @@ public class Enemy : MonoBehaviour
 	public virtual void OnDisable()
 	{
 		// Ends the slow motion that Die may have started.
-		UnityEngine.Time.timeScale = (float)1;
+		UnityEngine.Time.timeScale = 1;
 	}
 	
 	public virtual void FixedUpdate()
@@ -183,7 +183,7 @@ public class Enemy : MonoBehaviour
 			Vector3 vector2 = (rb.velocity = velocity);
 			// Damps vertical and angular motion toward zero so hits do not leave the bike bouncing
 			// or spinning.
-			float num2 = UnityEngine.Mathf.Lerp(rb.velocity.y, (float)0, UnityEngine.Time.deltaTime * 10);
+			float num2 = UnityEngine.Mathf.Lerp(rb.velocity.y, 0, UnityEngine.Time.deltaTime * 10);
 			Vector3 velocity2 = rb.velocity;
 			velocity2.y = num2;
 			Vector3 vector3 = (rb.velocity = velocity2);
@@ -193,7 +193,7 @@ public class Enemy : MonoBehaviour
 		else
 		{
 			// While dead, keeps adding backward velocity so the wreck drops behind the player.
-			rb.AddForce(UnityEngine.Vector3.back * (float)500 * UnityEngine.Time.deltaTime, UnityEngine.ForceMode.VelocityChange);
+			rb.AddForce(UnityEngine.Vector3.back * 500 * UnityEngine.Time.deltaTime, UnityEngine.ForceMode.VelocityChange);
 		}
 	}
 	
@@ -211,21 +211,21 @@ public class Enemy : MonoBehaviour
 			position2.z = num2;
 			Vector3 vector3 = (t.position = position2);
 			// Banks up to 45 degrees toward the side it is steering to.
-			float num3 = UnityEngine.Mathf.LerpAngle(t.eulerAngles.z, (float)(newStrafeDir * 45), UnityEngine.Time.deltaTime);
+			float num3 = UnityEngine.Mathf.LerpAngle(t.eulerAngles.z, newStrafeDir * 45, UnityEngine.Time.deltaTime);
 			Vector3 eulerAngles = t.eulerAngles;
 			eulerAngles.z = num3;
 			Vector3 vector4 = (t.eulerAngles = eulerAngles);
 			// The chase direction is -1 or +1 (0 only when x matches exactly) and is smoothed
 			// slowly into strafeDir.
 			newStrafeDir = (int)UnityEngine.Mathf.Sign(motor.position.x - t.position.x);
-			strafeDir = UnityEngine.Mathf.Lerp(strafeDir, (float)newStrafeDir, UnityEngine.Time.deltaTime * 0.5f);
+			strafeDir = UnityEngine.Mathf.Lerp(strafeDir, newStrafeDir, UnityEngine.Time.deltaTime * 0.5f);
 		}
 		else
 		{
 			// The wreck is pooled by disabling it once it falls behind z = -25.
-			if (!((double)t.position.z >= (double)-25))
+			if (!(t.position.z >= -25))
 			{
-				((Component)this).gameObject.SetActive(false);
+				gameObject.SetActive(false);
 			}
 		}
 	}

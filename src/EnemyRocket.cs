@@ -40,7 +40,7 @@ public class EnemyRocket : MonoBehaviour
 	/// </summary>
 	public EnemyRocket()
 	{
-		speed = (float)5;
+		speed = 5;
 	}
 	
 	public virtual void Start()
@@ -55,7 +55,7 @@ public class EnemyRocket : MonoBehaviour
 	{
 		// A zero trail time prevents a streak from the previous position when the pooled rocket
 		// reappears.
-		tr.time = (float)0;
+		tr.time = 0;
 		rb.isKinematic = false;
 		rb.useGravity = true;
 		rb.velocity = Vector3.zero;
@@ -63,7 +63,7 @@ public class EnemyRocket : MonoBehaviour
 		damping = UnityEngine.Random.Range(8f, 12f);
 		dead = false;
 		follow = false;
-		timer = (float)0;
+		timer = 0;
 		// The int overload gives a whole speed from 75 to 99.
 		speed = UnityEngine.Random.Range(75, 100);
 		StartCoroutine(Activate());
@@ -73,22 +73,22 @@ public class EnemyRocket : MonoBehaviour
 	{
 		// Launch phase under physics; after one second it becomes kinematic and flies by Translate
 		// only.
-		rb.AddForce(new Vector3((float)0, UnityEngine.Random.Range(0.75f, 1.25f), UnityEngine.Random.Range(0.5f, 1f)) * (float)15, UnityEngine.ForceMode.Impulse);
-		rb.AddTorque(Vector3.left * (float)UnityEngine.Random.Range(250, 500));
-		yield return new UnityEngine.WaitForSeconds((float)1);
-		((Component)this).transform.rotation = Quaternion.identity;
-		tr.time = (float)1;
+		rb.AddForce(new Vector3(0, UnityEngine.Random.Range(0.75f, 1.25f), UnityEngine.Random.Range(0.5f, 1f)) * 15, UnityEngine.ForceMode.Impulse);
+		rb.AddTorque(Vector3.left * UnityEngine.Random.Range(250, 500));
+		yield return new UnityEngine.WaitForSeconds(1);
+		transform.rotation = Quaternion.identity;
+		tr.time = 1;
 		rb.useGravity = false;
 		rb.isKinematic = true;
 		// The aim point is taken once, so later lane changes by the player dodge it.
 		targetPos = target.position;
-		targetPos.z = (float)-1;
+		targetPos.z = -1;
 		// The ground marker shows where the rocket will land.
-		mark.position = new Vector3(targetPos.x, (float)-1, (float)1);
-		((Component)mark).gameObject.SetActive(true);
-		((Component)mark).GetComponent<Animation>().Play();
-		((Component)this).GetComponent<ParticleSystem>().Play();
-		tr.time = (float)2;
+		mark.position = new Vector3(targetPos.x, -1, 1);
+		mark.gameObject.SetActive(true);
+		mark.GetComponent<Animation>().Play();
+		GetComponent<ParticleSystem>().Play();
+		tr.time = 2;
 		follow = true;
 	}
 	
@@ -99,7 +99,7 @@ public class EnemyRocket : MonoBehaviour
 			if (!dead)
 			{
 				// Once past z = 0 it explodes. The dead guard makes Death run only once.
-				if (!((double)t.position.z >= (double)0))
+				if (!(t.position.z >= 0))
 				{
 					Death();
 				}
@@ -114,9 +114,9 @@ public class EnemyRocket : MonoBehaviour
 	
 	public virtual void PlaySound(int i)
 	{
-		((Component)this).GetComponent<AudioSource>().clip = rocketSounds[i];
-		((Component)this).GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.8f, 1.2f);
-		((Component)this).GetComponent<AudioSource>().Play();
+		GetComponent<AudioSource>().clip = rocketSounds[i];
+		GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.8f, 1.2f);
+		GetComponent<AudioSource>().Play();
 	}
 	
 	public virtual void Death()
@@ -125,7 +125,7 @@ public class EnemyRocket : MonoBehaviour
 		// Lateral miss distance truncated to an int; 0 means the player is still in the aimed
 		// lane.
 		int num = (int)(target.position.x - targetPos.x);
-		if ((double)UnityEngine.Mathf.Abs(num) > (double)0)
+		if (UnityEngine.Mathf.Abs(num) > 0)
 		{
 			// A miss rocks the camera away from the side of the blast.
 			CameraScript.zAngle += UnityEngine.Random.Range(25, 75) * UnityEngine.Mathf.Sign(num);
@@ -133,25 +133,25 @@ public class EnemyRocket : MonoBehaviour
 		if (num == 0)
 		{
 			// A direct hit kills the player only within 5 units.
-			if ((double)UnityEngine.Vector3.Distance(t.position, target.position) < (double)5)
+			if (UnityEngine.Vector3.Distance(t.position, target.position) < 5)
 			{
-				((Component)CameraScript.player).gameObject.SendMessage("Death");
+				CameraScript.player.gameObject.SendMessage("Death");
 			}
 		}
 		dead = true;
 		follow = false;
-		explode.position = new Vector3(t.position.x, (float)0, t.position.z);
-		((Component)explode).SendMessage("Boom");
-		((Component)mark).gameObject.SetActive(false);
-		((Component)this).gameObject.SetActive(false);
+		explode.position = new Vector3(t.position.x, 0, t.position.z);
+		explode.SendMessage("Boom");
+		mark.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 	
 	public virtual void OnDisable()
 	{
 		// Hides the marker if the rocket is disabled some other way.
-		if (mark && ((Component)mark).gameObject.activeInHierarchy)
+		if (mark && mark.gameObject.activeInHierarchy)
 		{
-			((Component)mark).gameObject.SetActive(false);
+			mark.gameObject.SetActive(false);
 		}
 	}
 	

@@ -15,7 +15,7 @@ public class ExplodeScript : MonoBehaviour
 	public virtual void Boom()
 	{
 		a.pitch = UnityEngine.Random.Range(0.75f, 1.25f);
-		a.volume = UnityEngine.Random.Range(0.75f, (float)1);
+		a.volume = UnityEngine.Random.Range(0.75f, 1f);
 		a.Play();
 		p.Emit(5);
 	}

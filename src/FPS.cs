@@ -36,11 +36,11 @@ public class FPS : MonoBehaviour
 		// Each frame's rate in real time, before it is averaged.
 		accum += 1 / UnityEngine.Time.unscaledDeltaTime;
 		frames++;
-		if (!((double)timeleft > (double)0))
+		if (!(timeleft > 0))
 		{
 			text.text = (accum / frames).ToString("f2");
 			timeleft = updateInterval;
-			accum = (float)0;
+			accum = 0;
 			frames = 0;
 		}
 	}

@@ -13,16 +13,16 @@ public class Horz : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		mesh = ((MeshFilter)((Component)this).GetComponent(typeof(MeshFilter))).mesh;
+		mesh = GetComponent<MeshFilter>().mesh;
 		vertices = mesh.vertices;
 	}
 	
 	public virtual void FixedUpdate()
 	{
-		for (int i = 0; i < ((Array)vertices).Length; i++)
+		for (int i = 0; i < vertices.Length; i++)
 		{
 			// The base jitter is ±2, plus up to shakeMgt times 10 more upward.
-			vertices[i].y = UnityEngine.Random.Range(-2f, 2f) + UnityEngine.Random.Range((float)0, CameraScript.shakeMgt * 10);
+			vertices[i].y = UnityEngine.Random.Range(-2f, 2f) + UnityEngine.Random.Range(0f, CameraScript.shakeMgt * 10);
 		}
 		mesh.vertices = vertices;
 		// Bounds are recalculated so the moved vertices are not culled.

@@ -31,22 +31,22 @@ public class MotorEnemy : MonoBehaviour
 	
 	public MotorEnemy()
 	{
-		offsetX = (float)8;
-		motorZ = (float)30;
-		minRandomX = (float)2;
-		maxRandomX = (float)4;
+		offsetX = 8;
+		motorZ = 30;
+		minRandomX = 2;
+		maxRandomX = 4;
 	}
 	
 	public virtual void Start()
 	{
 		int num = 20;
-		Vector3 position = ((Component)this).transform.position;
+		Vector3 position = transform.position;
 		position.z = num;
-		Vector3 vector2 = (((Component)this).transform.position = position);
+		Vector3 vector2 = (transform.position = position);
 		// Needs a scene object named "Motor". Find returns null if it is absent, and the coroutine
 		// then throws.
 		bolide = GameObject.Find("Motor");
-		((Component)this).transform.parent = null;
+		transform.parent = null;
 		StartCoroutine(MotorRandomX());
 	}
 	
@@ -56,18 +56,18 @@ public class MotorEnemy : MonoBehaviour
 		{
 			// The int Range(-1, 1) gives -1 or 0, so newX is the motor's x or 5 less; the hop
 			// happens only in the second case.
-			newX = bolide.transform.position.x + UnityEngine.Random.Range(-1, 1) * (float)5;
-			if ((double)newX != (double)bolide.transform.position.x)
+			newX = bolide.transform.position.x + UnityEngine.Random.Range(-1, 1) * 5;
+			if (newX != bolide.transform.position.x)
 			{
 				float num4;
 				// The int Range(-2, 2) gives -2 to 1, placing the marker at x offsets of -20, -10,
 				// 0 or +10 from the motor.
-				float x = num4 = bolide.transform.position.x + UnityEngine.Random.Range(-2, 2) * (float)10;
-				Vector3 position = ((Component)this).transform.position;
+				float x = num4 = bolide.transform.position.x + UnityEngine.Random.Range(-2, 2) * 10;
+				Vector3 position = transform.position;
 				position.x = num4;
-				Vector3 vector3 = (((Component)this).transform.position = position);
+				Vector3 vector3 = (transform.position = position);
 			}
-			yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, (float)1));
+			yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, 1f));
 		}
 	}
 	
@@ -75,24 +75,24 @@ public class MotorEnemy : MonoBehaviour
 	{
 		// The height is pinned every frame to motorY.
 		float num = motorY;
-		Vector3 position = ((Component)this).transform.position;
+		Vector3 position = transform.position;
 		position.y = num;
-		Vector3 vector2 = (((Component)this).transform.position = position);
+		Vector3 vector2 = (transform.position = position);
 	}
 	
 	public virtual void FixedUpdate()
 	{
 		// Cancels any roll each physics step.
 		int num = 0;
-		Vector3 eulerAngles = ((Component)this).transform.eulerAngles;
+		Vector3 eulerAngles = transform.eulerAngles;
 		eulerAngles.z = num;
-		Vector3 vector2 = (((Component)this).transform.eulerAngles = eulerAngles);
+		Vector3 vector2 = (transform.eulerAngles = eulerAngles);
 	}
 	
 	public virtual void OnDrawGizmos()
 	{
 		Gizmos.color = Color.red;
-		Gizmos.DrawWireCube(((Component)this).transform.position, UnityEngine.Vector3.one);
+		Gizmos.DrawWireCube(transform.position, UnityEngine.Vector3.one);
 	}
 	
 	public virtual void Main()

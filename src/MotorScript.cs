@@ -53,7 +53,7 @@ public class MotorScript : MonoBehaviour
 	public MotorScript()
 	{
 		startSpeed = 68;
-		newSmooth = (float)15;
+		newSmooth = 15;
 	}
 	
 	public virtual void Start()
@@ -64,11 +64,11 @@ public class MotorScript : MonoBehaviour
 		tr.parent = null;
 		level_index = TitleScript.levelIndex;
 		newH = 0;
-		h = (float)0;
+		h = 0;
 		// Base speed rises by 5 per level, for example level 2 gives 68 + 10 = 78.
 		startSpeed += level_index * 5;
-		speed = (float)startSpeed;
-		engine = (float)0;
+		speed = startSpeed;
+		engine = 0;
 		blocked = false;
 		int width = Screen.width;
 		sWidth = Screen.width;
@@ -86,12 +86,12 @@ public class MotorScript : MonoBehaviour
 			if (CameraScript.on)
 			{
 				blocked = true;
-				float z = ((Component)Camera.main).transform.root.position.z - 10;
-				Vector3 position = ((Component)Camera.main).transform.root.position;
+				float z = Camera.main.transform.root.position.z - 10;
+				Vector3 position = Camera.main.transform.root.position;
 				position.z = z;
-				Vector3 vector2 = (((Component)Camera.main).transform.root.position = position);
+				Vector3 vector2 = (Camera.main.transform.root.position = position);
 				StartCoroutine(ts.Info_Tut("left + right"));
-				a.pitch = (float)1;
+				a.pitch = 1;
 				a.clip = sSounds[0];
 				a.loop = true;
 				a.Play();
@@ -122,39 +122,39 @@ public class MotorScript : MonoBehaviour
 								{
 									// A new move is refused while engine from the last one is at
 									// 0.5 or more, which rate-limits lane changes.
-									if (!((double)Mathf.Abs(engine) >= (double)0.5f))
+									if (!(Mathf.Abs(engine) >= 0.5f))
 									{
 										// A tap on the right half of the screen moves right, the
 										// left half moves left.
 										if (touch.position.x > sWidth / 2)
 										{
-											tr.Translate(Vector3.right * (float)10, Space.World);
-											CameraScript.zAngle = (float)90;
-											h = (float)1;
-											if (!(engine >= (float)0))
+											tr.Translate(Vector3.right * 10, Space.World);
+											CameraScript.zAngle = 90;
+											h = 1;
+											if (!(engine >= 0))
 											{
 												// Reversing direction calms the shake by 0.75, but
 												// never once it is at 1 or below.
-												if (!(CameraScript.shakeMgt <= (float)1))
+												if (!(CameraScript.shakeMgt <= 1))
 												{
 													CameraScript.shakeMgt -= 0.75f;
 												}
 											}
-											engine += (float)1;
+											engine += 1;
 										}
 										else
 										{
-											tr.Translate(-Vector3.right * (float)10, Space.World);
-											CameraScript.zAngle = (float)-90;
-											h = (float)-1;
-											if (!(engine <= (float)0))
+											tr.Translate(-Vector3.right * 10, Space.World);
+											CameraScript.zAngle = -90;
+											h = -1;
+											if (!(engine <= 0))
 											{
-												if (!(CameraScript.shakeMgt <= (float)1))
+												if (!(CameraScript.shakeMgt <= 1))
 												{
 													CameraScript.shakeMgt -= 0.75f;
 												}
 											}
-											engine += (float)-1;
+											engine += -1;
 										}
 									}
 								}
@@ -178,11 +178,11 @@ public class MotorScript : MonoBehaviour
 			// Speed grows per 15 s of level time: 5 per step below level 6 and 2.5 from level 6
 			// up. Recent lane changes add 30 per unit of engine. For example, level 0 at 31 s with
 			// engine 0 gives 68 + 2 × 5 = 78.
-			speed = (float)startSpeed + UnityEngine.Mathf.FloorToInt(TimerScript.lvlTimer / (float)15) * (float)5 + UnityEngine.Mathf.Abs(engine) * (float)30;
+			speed = startSpeed + UnityEngine.Mathf.FloorToInt(TimerScript.lvlTimer / 15) * 5 + UnityEngine.Mathf.Abs(engine) * 30;
 		}
 		else
 		{
-			speed = (float)startSpeed + UnityEngine.Mathf.FloorToInt(TimerScript.lvlTimer / (float)15) * 2.5f + UnityEngine.Mathf.Abs(engine) * (float)30;
+			speed = startSpeed + UnityEngine.Mathf.FloorToInt(TimerScript.lvlTimer / 15) * 2.5f + UnityEngine.Mathf.Abs(engine) * 30;
 		}
 		if (!blocked)
 		{
@@ -208,7 +208,7 @@ public class MotorScript : MonoBehaviour
 				ts.StopInfo();
 				a.loop = false;
 				a.clip = sSounds[1];
-				a.pitch = UnityEngine.Random.Range(0.75f, (float)1);
+				a.pitch = UnityEngine.Random.Range(0.75f, 1f);
 				a.Play();
 			}
 		}
@@ -220,7 +220,7 @@ public class MotorScript : MonoBehaviour
 			}
 		}
 		// Moves are allowed only after the root has closed within 5 units of tr in x.
-		if (!((double)Mathf.Abs(tr.position.x - player.position.x) >= (double)5))
+		if (!(Mathf.Abs(tr.position.x - player.position.x) >= 5))
 		{
 			canMove = true;
 		}
@@ -232,21 +232,21 @@ public class MotorScript : MonoBehaviour
 		// 0.
 		if (Mathf.Sign(engine) != Mathf.Sign(h))
 		{
-			if (engine != (float)0)
+			if (engine != 0)
 			{
-				engine = (float)0;
+				engine = 0;
 			}
 		}
 		else
 		{
-			engine = Mathf.Lerp(engine, (float)0, UnityEngine.Time.deltaTime * (float)5);
+			engine = Mathf.Lerp(engine, 0, UnityEngine.Time.deltaTime * 5);
 		}
 		// Visual roll of 90 degrees per unit of h.
-		float num = h * (float)90;
+		float num = h * 90;
 		Vector3 eulerAngles = tr.eulerAngles;
 		eulerAngles.z = num;
 		Vector3 vector3 = (tr.eulerAngles = eulerAngles);
-		h = UnityEngine.Mathf.Lerp(h, (float)newH, UnityEngine.Time.deltaTime * (float)5);
+		h = UnityEngine.Mathf.Lerp(h, newH, UnityEngine.Time.deltaTime * 5);
 		if (CarScript.tablet)
 		{
 			Touch_Control();
@@ -261,35 +261,35 @@ public class MotorScript : MonoBehaviour
 			}
 			if (!(blocked))
 			{
-				if (!((double)Mathf.Abs(engine) >= (double)0.5f))
+				if (!(Mathf.Abs(engine) >= 0.5f))
 				{
 					if (Input.GetKeyDown(KeyCode.LeftArrow))
 					{
-						h += (float)-1;
-						if (!(engine <= (float)0))
+						h += -1;
+						if (!(engine <= 0))
 						{
-							if (!(CameraScript.shakeMgt <= (float)1))
+							if (!(CameraScript.shakeMgt <= 1))
 							{
 								CameraScript.shakeMgt -= 0.25f;
 							}
 						}
-						engine += (float)-1;
-						CameraScript.zAngle = (float)45;
-						tr.Translate(Vector3.left * (float)10, Space.World);
+						engine += -1;
+						CameraScript.zAngle = 45;
+						tr.Translate(Vector3.left * 10, Space.World);
 					}
 					if (Input.GetKeyDown(KeyCode.RightArrow))
 					{
-						h += (float)1;
-						if (!(engine >= (float)0))
+						h += 1;
+						if (!(engine >= 0))
 						{
-							if (!(CameraScript.shakeMgt <= (float)1))
+							if (!(CameraScript.shakeMgt <= 1))
 							{
 								CameraScript.shakeMgt -= 0.25f;
 							}
 						}
-						engine += (float)1;
-						CameraScript.zAngle = (float)-45;
-						tr.Translate(-Vector3.left * (float)10, Space.World);
+						engine += 1;
+						CameraScript.zAngle = -45;
+						tr.Translate(-Vector3.left * 10, Space.World);
 					}
 				}
 			}

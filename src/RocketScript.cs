@@ -33,11 +33,11 @@ public class RocketScript : MonoBehaviour
 	public virtual void OnEnable()
 	{
 		follow = false;
-		tr.time = (float)0;
-		tr.endWidth = UnityEngine.Random.Range((float)2.5f, (float)5);
+		tr.time = 0;
+		tr.endWidth = UnityEngine.Random.Range(2.5f, 5f);
 		rb.velocity = Vector3.zero;
 		rb.angularVelocity = Vector3.zero;
-		timer = (float)0;
+		timer = 0;
 		// The int Range(1, 10) gives a damping of 1 to 9, which rises by 10 per second while
 		// homing.
 		damping = UnityEngine.Random.Range(1, 10);
@@ -51,20 +51,20 @@ public class RocketScript : MonoBehaviour
 		// has been reset.
 		yield return null;
 		PlaySound(0);
-		rb.AddForce(new Vector3((float)UnityEngine.Random.Range(-10, 10), 7.5f, UnityEngine.Random.Range(1f, 2.5f)), UnityEngine.ForceMode.Impulse);
-		rb.AddTorque(UnityEngine.Vector3.one * (float)UnityEngine.Random.Range(-360, 360), UnityEngine.ForceMode.VelocityChange);
-		yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.75f, (float)1));
+		rb.AddForce(new Vector3(UnityEngine.Random.Range(-10, 10), 7.5f, UnityEngine.Random.Range(1f, 2.5f)), UnityEngine.ForceMode.Impulse);
+		rb.AddTorque(UnityEngine.Vector3.one * UnityEngine.Random.Range(-360, 360), UnityEngine.ForceMode.VelocityChange);
+		yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.75f, 1f));
 		// With no active target after the pop-up, it explodes instead of homing.
-		if (!((Component)target).gameObject.activeInHierarchy)
+		if (!target.gameObject.activeInHierarchy)
 		{
 			RocketDeath();
 		}
 		else
 		{
-			tr.time = (float)1;
+			tr.time = 1;
 			follow = true;
 			PlaySound(1);
-			((Component)this).GetComponent<ParticleSystem>().Play();
+			GetComponent<ParticleSystem>().Play();
 			rb.velocity = Vector3.zero;
 			rb.angularVelocity = Vector3.zero;
 		}
@@ -75,24 +75,24 @@ public class RocketScript : MonoBehaviour
 		if (follow)
 		{
 			timer += UnityEngine.Time.deltaTime;
-			damping += UnityEngine.Time.deltaTime * (float)10;
-			t.Translate(UnityEngine.Vector3.forward * UnityEngine.Time.deltaTime * (float)speed);
+			damping += UnityEngine.Time.deltaTime * 10;
+			t.Translate(UnityEngine.Vector3.forward * UnityEngine.Time.deltaTime * speed);
 			// The null check guards only the steering. The target is dereferenced again just below
 			// and in Activate.
-			if ((UnityEngine.Object)target != (UnityEngine.Object)null)
+			if (target != null)
 			{
 				Quaternion to = Quaternion.LookRotation(target.position - t.position);
 				t.rotation = UnityEngine.Quaternion.Slerp(t.rotation, to, UnityEngine.Time.deltaTime * damping);
 			}
 		}
 		// Lifetime is 2.5 s of homing. It also dies once the target reaches z of 5 or more.
-		if ((double)timer > (double)2.5f)
+		if (timer > 2.5f)
 		{
 			RocketDeath();
 		}
 		else
 		{
-			if ((double)target.position.z >= (double)5)
+			if (target.position.z >= 5)
 			{
 				RocketDeath();
 			}
@@ -101,22 +101,22 @@ public class RocketScript : MonoBehaviour
 	
 	public virtual void PlaySound(int i)
 	{
-		((Component)this).GetComponent<AudioSource>().clip = rocketSounds[i];
-		((Component)this).GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.75f, 1.1f);
-		((Component)this).GetComponent<AudioSource>().Play();
+		GetComponent<AudioSource>().clip = rocketSounds[i];
+		GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.75f, 1.1f);
+		GetComponent<AudioSource>().Play();
 	}
 	
 	public virtual void OnCollisionEnter(Collision c)
 	{
 		// Tags are read from the hit object's root, so child colliders count too.
-		if (((Component)c.transform.root).tag == "Enemy")
+		if (c.transform.root.tag == "Enemy")
 		{
-			((Component)c.transform.root).SendMessage("Die");
+			c.transform.root.SendMessage("Die");
 			RocketDeath();
 		}
 		else
 		{
-			if (((Component)c.transform.root).tag == "Rock")
+			if (c.transform.root.tag == "Rock")
 			{
 				RocketDeath();
 			}
@@ -128,11 +128,11 @@ public class RocketScript : MonoBehaviour
 	/// </summary>
 	public virtual void RocketDeath()
 	{
-		explode.position = new Vector3(t.position.x, (float)1, t.position.z);
-		((Component)explode).SendMessage("Boom");
+		explode.position = new Vector3(t.position.x, 1, t.position.z);
+		explode.SendMessage("Boom");
 		follow = false;
-		timer = (float)0;
-		((Component)this).gameObject.SetActive(false);
+		timer = 0;
+		gameObject.SetActive(false);
 	}
 	
 	public virtual void Main()

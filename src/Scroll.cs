@@ -14,7 +14,7 @@ public class Scroll : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		t = ((Component)this).transform;
+		t = transform;
 		// The root is cached before unparenting, because after unparenting t.root is t itself.
 		root = t.root;
 		t.parent = null;
@@ -24,7 +24,7 @@ public class Scroll : MonoBehaviour
 	{
 		// Unity's overloaded equality reports a destroyed root as null, which triggers the cleanup
 		// branch.
-		if ((UnityEngine.Object)root != (UnityEngine.Object)null)
+		if (root != null)
 		{
 			float x = root.position.x;
 			Vector3 position = t.position;
@@ -33,7 +33,7 @@ public class Scroll : MonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(((Component)this).gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 		}
 	}
 	

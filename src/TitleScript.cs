@@ -210,7 +210,7 @@ public class TitleScript : MonoBehaviour {
 		mat = gradient_material;
 			
 		gradientPlane = new GameObject ("Gradient", typeof(MeshFilter), typeof(MeshRenderer));
-		(gradientPlane.GetComponent (typeof(MeshFilter)) as MeshFilter).mesh = mesh;
+		gradientPlane.GetComponent<MeshFilter> ().mesh = mesh;
 		
 		gradientPlane.GetComponent<Renderer> ().material = mat;
 

@@ -18,7 +18,7 @@ public class Towards : MonoBehaviour
 	public virtual void  Start (){
 		// Zero Y scale hides the obstacle until Scaled grows it; Start runs after the first
 		// OnEnable and resets this.
-		t.localScale = new Vector3 ((float)left, 0f, 1f);
+		t.localScale = new Vector3 (left, 0f, 1f);
 		if (sideBarrier || trap) {
 			mark = t.Find ("Choice");
 			// Unparented so the mark keeps its own position while the obstacle moves and can be
@@ -27,7 +27,7 @@ public class Towards : MonoBehaviour
 			var markPos = mark.position;
 			markPos.y = 1f;
 			mark.position = markPos;
-			mark.localScale = new Vector3 ((float)left, 1f, 1f);
+			mark.localScale = new Vector3 (left, 1f, 1f);
 		}
 	}
 	
@@ -37,8 +37,8 @@ public class Towards : MonoBehaviour
 		// Random.Range(-2, 2) returns an int in -2..1, so Mathf.Sign maps -2 and -1 to -1 and 0
 		// and 1 to 1, making left -1 or 1 with equal odds.
 		left = (int)Mathf.Sign(Random.Range(-2, 2));
-		t.localScale = new Vector3 ((float)left, 0f, 1f);
-		var new_scale = new Vector3 ((float)left, Random.Range(1f, 3f), 1f);
+		t.localScale = new Vector3 (left, 0f, 1f);
+		var new_scale = new Vector3 (left, Random.Range(1f, 3f), 1f);
 		// Coroutines cannot start on an inactive object, so the grow step is skipped when disabled
 		// in the hierarchy.
 		if(gameObject.activeInHierarchy ) StartCoroutine (Scaled (new_scale));
@@ -50,7 +50,7 @@ public class Towards : MonoBehaviour
 			markPos = mark.position;
 			markPos.x = t.position.x;
 			mark.position = markPos;
-			mark.localScale = new Vector3 ((float)left, 1f, 1f);
+			mark.localScale = new Vector3 (left, 1f, 1f);
 			mark.GetComponent<AudioSource>().pitch = Random.Range(.45f, 1f);
 			CameraScript.target = mark;
 		}
