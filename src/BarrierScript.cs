@@ -132,7 +132,7 @@ public class BarrierScript : MonoBehaviour
 				{
 					StartCoroutine_Auto(BlockedTip());
 				}
-				int first = default(int);
+				int first;
 				// Levels 0 and 3 never pick the last two barriers. Levels 2, 5 and 6 may pick any
 				// barrier, but not the last one while blocked.
 				if (index != 0 && index != 3)

@@ -183,15 +183,13 @@ public class Crashed : MonoBehaviour
 		{
 			letters[i].eulerAngles = new Vector3(0, 180, 0);
 
-			int materialIndex = 1;
-			var colorBlc = rend[i].materials[materialIndex].color;
-			colorBlc.a = materialIndex;
-			rend[i].materials[materialIndex].color = colorBlc;
+			var colorBlc = rend[i].materials[1].color;
+			colorBlc.a = 1;
+			rend[i].materials[1].color = colorBlc;
 
-			materialIndex = 1;
-			var colorBlc2 = rend[i].materials[materialIndex - 1].color;
-			colorBlc2.a = materialIndex;
-			rend[i].materials[materialIndex - 1].color = colorBlc2;
+			var colorBlc2 = rend[i].materials[0].color;
+			colorBlc2.a = 1;
+			rend[i].materials[0].color = colorBlc2;
 		}
 		Crash();
 	}
@@ -228,9 +226,8 @@ public class Crashed : MonoBehaviour
 		newFOV = 0.1f;
 
 		// Init alpha
-		var materialIndex = 1;
 		var colorBlcT = textMesh.color;
-		colorBlcT.a = materialIndex;
+		colorBlcT.a = 1;
 		textMesh.color = colorBlcT;
 
 		// Init Caméra
@@ -243,7 +240,7 @@ public class Crashed : MonoBehaviour
 		i = 0; while (i < letters.Length) { rend[i].materials[1].color = Color.clear; rend[i].materials[0].color = newRec == true ? Color.green : Color.white; i++; } // Init colors
 
 		// Cubes en cloud to letters en fonction du progressInt
-		i = 0; while (i < letters.Length) { PlaySound(UnityEngine.Random.Range(0, 2)); xOffset = UnityEngine.Random.Range(-5, 5); yOffset = UnityEngine.Random.Range(-5, 5); offset = new Vector3(xOffset, yOffset, 0); letters[i].eulerAngles = new Vector3(0, 180, 0) + offset; float y = UnityEngine.Random.Range(0.5f, 0.55f); Vector3 temp = letters[i].localPosition; float y2; temp.y = y2 = y; letters[i].localPosition = temp; i++; }
+		i = 0; while (i < letters.Length) { PlaySound(UnityEngine.Random.Range(0, 2)); xOffset = UnityEngine.Random.Range(-5, 5); yOffset = UnityEngine.Random.Range(-5, 5); offset = new Vector3(xOffset, yOffset, 0); letters[i].eulerAngles = new Vector3(0, 180, 0) + offset; Vector3 temp = letters[i].localPosition; temp.y = UnityEngine.Random.Range(0.5f, 0.55f); letters[i].localPosition = temp; i++; }
 
 		// UI off
 		off = false;
@@ -287,7 +284,7 @@ public class Crashed : MonoBehaviour
 			offset = new Vector3(xOffset, yOffset, 0);
 			rend[i].materials[1].color = Color.white;
 			if (newRec == true) rend[i].materials[0].color = Color.green; else letters[i].eulerAngles = new Vector3(0, 180, 0);
-			float y = UnityEngine.Random.Range(0.5f, 0.55f); Vector3 temp = letters[i].localPosition; float y2; temp.y = y2 = y; letters[i].localPosition = temp;
+			Vector3 temp = letters[i].localPosition; temp.y = UnityEngine.Random.Range(0.5f, 0.55f); letters[i].localPosition = temp;
 			// Reveals one letter every 0.05 s, so the menu only takes input after the last letter.
 			yield return new WaitForSeconds(0.05f);
 			letters[i].eulerAngles = new Vector3(0, 180, 0) + offset;
@@ -373,8 +370,7 @@ public class Crashed : MonoBehaviour
 		CameraScript.tc = Color.gray;
 		shakeMgt += UnityEngine.Random.Range(0, 0.25f);
 
-		Transform t = null;
-		t = hit.transform;
+		Transform t = hit.transform;
 		// Green marks the letter already selected, so a second tap on it plays. Another level
 		// quits to that level, and the current level goes through AD and replays.
 		if (t.GetComponent<Renderer>().materials[0].color == Color.green)
@@ -646,14 +642,14 @@ public class Crashed : MonoBehaviour
 		c.orthographicSize = Mathf.Lerp(c.orthographicSize, newFOV, Time.deltaTime * 15);
 
 		// Slide LR
-		float y = Mathf.Lerp(t.position.x, x / 2.5f, Time.deltaTime * 5); Vector3 temp = t.position; float y2; temp.x = y2 = y; t.position = temp;
+		Vector3 temp = t.position; temp.x = Mathf.Lerp(t.position.x, x / 2.5f, Time.deltaTime * 5); t.position = temp;
 		t.eulerAngles = shakeV;
 
 		// Decays the shake to a constant minimum jitter of 0.035 and never to zero.
 		if (shakeMgt > 0.035f) shakeMgt -= Time.deltaTime * 2.5f;
 		else shakeMgt = 0.035f;
 
-		float y4 = x; Vector3 temp3 = textMesh_t.position; float y5; temp3.x = y5 = y4; textMesh_t.position = temp3;
+		Vector3 temp3 = textMesh_t.position; temp3.x = x; textMesh_t.position = temp3;
 		textMesh.lineSpacing = Mathf.Lerp(textMesh.lineSpacing, 0.5f, Time.deltaTime * 7.5f);
 		if (wait == false)
 		{
@@ -748,7 +744,7 @@ public class Crashed : MonoBehaviour
 	public void Side_Menu_Update()
 	{
 		// The viewport moves at most 1 unit per second, so the 0.1 shift takes about 0.1 s.
-		float y = Mathf.MoveTowards(c.rect.x, rect_x, Time.deltaTime); Rect temp = c.rect; float y2; temp.x = y2 = y; c.rect = temp;
+		Rect temp = c.rect; temp.x = Mathf.MoveTowards(c.rect.x, rect_x, Time.deltaTime); c.rect = temp;
 		cg.alpha = Mathf.MoveTowards(cg.alpha, top_alpha, Time.deltaTime * 5); // CGC MENU SIDE
 		cg_side.alpha = Mathf.MoveTowards(cg_side.alpha, side_alpha, Time.deltaTime * 5);
 	}
@@ -763,10 +759,9 @@ public class Crashed : MonoBehaviour
 		cg_side.interactable = false;
 		cg_side.blocksRaycasts = false;
 		// Puts the viewport back to its full position at once.
-		int x2 = 0; Rect temp = c.rect; float x3; temp.x = x3 = x2; c.rect = temp; // Reset
-		var materialIndex = 0;
+		Rect temp = c.rect; temp.x = 0; c.rect = temp; // Reset
 		var colorBlcT = textMesh.color;
-		colorBlcT.a = materialIndex;
+		colorBlcT.a = 0;
 		textMesh.color = colorBlcT;
 		shakeMgt = UnityEngine.Random.Range(0.5f, 0.75f); // On shake pour la lettre selected
 	}
@@ -803,7 +798,7 @@ public class Crashed : MonoBehaviour
 			// going to the side, and the side menu hides first coming back.
 			cg.alpha = top_a; while (c.rect.x != new_x)
 			{
-				float y2 = Mathf.MoveTowards(c.rect.x, new_x, Time.deltaTime); Rect temp = c.rect; float y; temp.x = y = y2; c.rect = temp;
+				Rect temp = c.rect; temp.x = Mathf.MoveTowards(c.rect.x, new_x, Time.deltaTime); c.rect = temp;
 				yield return null;
 			}
 			while (cg_side.alpha != side_a)
@@ -816,7 +811,7 @@ public class Crashed : MonoBehaviour
 		{
 			cg_side.alpha = side_a; while (c.rect.x != new_x)
 			{
-				float y2 = Mathf.MoveTowards(c.rect.x, new_x, Time.deltaTime); Rect temp = c.rect; float y; temp.x = y = y2; c.rect = temp;
+				Rect temp = c.rect; temp.x = Mathf.MoveTowards(c.rect.x, new_x, Time.deltaTime); c.rect = temp;
 				yield return null;
 			}
 			while (cg.alpha != top_a)

@@ -59,10 +59,9 @@ public class Enemy : MonoBehaviour
 		t.rotation = Quaternion.identity;
 		// Respawns at a random x in [-20, 19], because the int overload of Random.Range excludes
 		// the upper bound.
-		int num = UnityEngine.Random.Range(-20, 20);
-		Vector3 vector = t.position;
-		vector.x = num;
-		Vector3 vector2 = (t.position = vector);
+		Vector3 position = t.position;
+		position.x = UnityEngine.Random.Range(-20, 20);
+		t.position = position;
 		// If the camera was still following this enemy's death, it is handed back to the player.
 		if (CameraScript.target == t)
 		{
@@ -134,7 +133,7 @@ public class Enemy : MonoBehaviour
 			rb.velocity = new Vector3(0, 5, 80);
 			Vector3 angularVelocity = rb.angularVelocity;
 			angularVelocity.x = UnityEngine.Random.Range(-180, 180);
-			Vector3 vector2 = (rb.angularVelocity = angularVelocity);
+			rb.angularVelocity = angularVelocity;
 			// Pending rockets vanish with their launcher.
 			for (int i = 0; i < rockets.Length; i++)
 			{
@@ -177,18 +176,15 @@ public class Enemy : MonoBehaviour
 		{
 			// Lateral speed is strafeDir times 150, so the smoothed direction in [-1, 1] gives up
 			// to 150 units per second sideways.
-			float num = strafeDir * 150;
 			Vector3 velocity = rb.velocity;
-			velocity.x = num;
-			Vector3 vector2 = (rb.velocity = velocity);
+			velocity.x = strafeDir * 150;
+			rb.velocity = velocity;
 			// Damps vertical and angular motion toward zero so hits do not leave the bike bouncing
 			// or spinning.
-			float num2 = UnityEngine.Mathf.Lerp(rb.velocity.y, 0, UnityEngine.Time.deltaTime * 10);
 			Vector3 velocity2 = rb.velocity;
-			velocity2.y = num2;
-			Vector3 vector3 = (rb.velocity = velocity2);
-			Vector3 angularVelocity = UnityEngine.Vector3.Lerp(rb.angularVelocity, UnityEngine.Vector3.zero, UnityEngine.Time.deltaTime * 10);
-			rb.angularVelocity = angularVelocity;
+			velocity2.y = UnityEngine.Mathf.Lerp(rb.velocity.y, 0, UnityEngine.Time.deltaTime * 10);
+			rb.velocity = velocity2;
+			rb.angularVelocity = UnityEngine.Vector3.Lerp(rb.angularVelocity, UnityEngine.Vector3.zero, UnityEngine.Time.deltaTime * 10);
 		}
 		else
 		{
@@ -201,20 +197,17 @@ public class Enemy : MonoBehaviour
 	{
 		if (!dead)
 		{
-			float num = UnityEngine.Mathf.Lerp(t.position.y, 1, UnityEngine.Time.deltaTime * 5);
 			Vector3 position = t.position;
-			position.y = num;
-			Vector3 vector2 = (t.position = position);
+			position.y = UnityEngine.Mathf.Lerp(t.position.y, 1, UnityEngine.Time.deltaTime * 5);
+			t.position = position;
 			// Eases toward the motor's z, so the enemy keeps pace with the player.
-			float num2 = UnityEngine.Mathf.Lerp(t.position.z, motor.position.z, UnityEngine.Time.deltaTime * 2.5f);
 			Vector3 position2 = t.position;
-			position2.z = num2;
-			Vector3 vector3 = (t.position = position2);
+			position2.z = UnityEngine.Mathf.Lerp(t.position.z, motor.position.z, UnityEngine.Time.deltaTime * 2.5f);
+			t.position = position2;
 			// Banks up to 45 degrees toward the side it is steering to.
-			float num3 = UnityEngine.Mathf.LerpAngle(t.eulerAngles.z, newStrafeDir * 45, UnityEngine.Time.deltaTime);
 			Vector3 eulerAngles = t.eulerAngles;
-			eulerAngles.z = num3;
-			Vector3 vector4 = (t.eulerAngles = eulerAngles);
+			eulerAngles.z = UnityEngine.Mathf.LerpAngle(t.eulerAngles.z, newStrafeDir * 45, UnityEngine.Time.deltaTime);
+			t.eulerAngles = eulerAngles;
 			// The chase direction is -1 or +1 (0 only when x matches exactly) and is smoothed
 			// slowly into strafeDir.
 			newStrafeDir = (int)UnityEngine.Mathf.Sign(motor.position.x - t.position.x);

@@ -39,10 +39,9 @@ public class MotorEnemy : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		int num = 20;
 		Vector3 position = transform.position;
-		position.z = num;
-		Vector3 vector2 = (transform.position = position);
+		position.z = 20;
+		transform.position = position;
 		// Needs a scene object named "Motor". Find returns null if it is absent, and the coroutine
 		// then throws.
 		bolide = GameObject.Find("Motor");
@@ -59,13 +58,11 @@ public class MotorEnemy : MonoBehaviour
 			newX = bolide.transform.position.x + UnityEngine.Random.Range(-1, 1) * 5;
 			if (newX != bolide.transform.position.x)
 			{
-				float num4;
 				// The int Range(-2, 2) gives -2 to 1, placing the marker at x offsets of -20, -10,
 				// 0 or +10 from the motor.
-				float x = num4 = bolide.transform.position.x + UnityEngine.Random.Range(-2, 2) * 10;
 				Vector3 position = transform.position;
-				position.x = num4;
-				Vector3 vector3 = (transform.position = position);
+				position.x = bolide.transform.position.x + UnityEngine.Random.Range(-2, 2) * 10;
+				transform.position = position;
 			}
 			yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, 1f));
 		}
@@ -74,19 +71,17 @@ public class MotorEnemy : MonoBehaviour
 	public virtual void Update()
 	{
 		// The height is pinned every frame to motorY.
-		float num = motorY;
 		Vector3 position = transform.position;
-		position.y = num;
-		Vector3 vector2 = (transform.position = position);
+		position.y = motorY;
+		transform.position = position;
 	}
 	
 	public virtual void FixedUpdate()
 	{
 		// Cancels any roll each physics step.
-		int num = 0;
 		Vector3 eulerAngles = transform.eulerAngles;
-		eulerAngles.z = num;
-		Vector3 vector2 = (transform.eulerAngles = eulerAngles);
+		eulerAngles.z = 0;
+		transform.eulerAngles = eulerAngles;
 	}
 	
 	public virtual void OnDrawGizmos()

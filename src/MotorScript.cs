@@ -70,7 +70,6 @@ public class MotorScript : MonoBehaviour
 		speed = startSpeed;
 		engine = 0;
 		blocked = false;
-		int width = Screen.width;
 		sWidth = Screen.width;
 		sHeight = Screen.height;
 	}
@@ -86,10 +85,9 @@ public class MotorScript : MonoBehaviour
 			if (CameraScript.on)
 			{
 				blocked = true;
-				float z = Camera.main.transform.root.position.z - 10;
 				Vector3 position = Camera.main.transform.root.position;
-				position.z = z;
-				Vector3 vector2 = (Camera.main.transform.root.position = position);
+				position.z -= 10;
+				Camera.main.transform.root.position = position;
 				StartCoroutine(ts.Info_Tut("left + right"));
 				a.pitch = 1;
 				a.clip = sSounds[0];
@@ -105,9 +103,7 @@ public class MotorScript : MonoBehaviour
 	{
 		if (Input.touchCount == 1)
 		{
-			Touch touch;
-			touch = default(Touch);
-			touch = Input.GetTouch(0);
+			Touch touch = Input.GetTouch(0);
 			if (!CarScript.dead)
 			{
 				if (!blocked)
@@ -198,10 +194,9 @@ public class MotorScript : MonoBehaviour
 			{
 				blocked = false;
 				// Breaking free pushes the camera box 20 back.
-				float z = cam_box.position.z - 20;
 				Vector3 position = cam_box.position;
-				position.z = z;
-				Vector3 vector2 = (cam_box.position = position);
+				position.z -= 20;
+				cam_box.position = position;
 				CameraScript.bc = Color.blue;
 				CameraScript.tc = Color.blue;
 				CameraScript.shakeMgt = 2;
@@ -242,10 +237,9 @@ public class MotorScript : MonoBehaviour
 			engine = Mathf.Lerp(engine, 0, UnityEngine.Time.deltaTime * 5);
 		}
 		// Visual roll of 90 degrees per unit of h.
-		float num = h * 90;
 		Vector3 eulerAngles = tr.eulerAngles;
-		eulerAngles.z = num;
-		Vector3 vector3 = (tr.eulerAngles = eulerAngles);
+		eulerAngles.z = h * 90;
+		tr.eulerAngles = eulerAngles;
 		h = UnityEngine.Mathf.Lerp(h, newH, UnityEngine.Time.deltaTime * 5);
 		if (CarScript.tablet)
 		{

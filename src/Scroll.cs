@@ -26,10 +26,9 @@ public class Scroll : MonoBehaviour
 		// branch.
 		if (root != null)
 		{
-			float x = root.position.x;
 			Vector3 position = t.position;
-			position.x = x;
-			Vector3 vector2 = (t.position = position);
+			position.x = root.position.x;
+			t.position = position;
 		}
 		else
 		{

@@ -415,8 +415,7 @@ public class TitleScript : MonoBehaviour {
 
 		text.lineSpacing = 0f;
 
-		Transform hit_obj = null;
-		hit_obj = hit.transform;
+		Transform hit_obj = hit.transform;
 
 		shakeMgt += Random.Range (0f, 0.5f);
 
