@@ -72,7 +72,7 @@ public class Enemy : MonoBehaviour
 	public virtual IEnumerator Rocket()
 	{
 		// The random start delay keeps several enemies from firing in the same frame.
-		yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.25f, 2.5f));
+		yield return new WaitForSeconds(UnityEngine.Random.Range(0.25f, 2.5f));
 		if (CameraScript.target == t)
 		{
 			CameraScript.target = CameraScript.player;
@@ -103,7 +103,7 @@ public class Enemy : MonoBehaviour
 								rockets[i].position = rPose;
 								rockets[i].rotation = Quaternion.identity;
 								oldMotor = target.transform;
-								yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, 1f));
+								yield return new WaitForSeconds(UnityEngine.Random.Range(0.1f, 1f));
 							}
 						}
 					}
@@ -111,7 +111,7 @@ public class Enemy : MonoBehaviour
 			}
 			// The interval shrinks with the level index; the 0.01 keeps level 0 from dividing by
 			// zero. Level 1 waits about 6.93 s and level 7 about 1 s.
-			yield return new UnityEngine.WaitForSeconds(7 / (index + 0.01f));
+			yield return new WaitForSeconds(7 / (index + 0.01f));
 		}
 		yield break;
 	}
@@ -149,10 +149,10 @@ public class Enemy : MonoBehaviour
 			a.Play();
 			// Kills within 25 units of the motor in x switch to a slow-motion camera on the wreck;
 			// OnDisable restores the time scale.
-			if (UnityEngine.Mathf.Abs(motor.position.x - t.position.x) < 25)
+			if (Mathf.Abs(motor.position.x - t.position.x) < 25)
 			{
 				CameraScript.target = t;
-				UnityEngine.Time.timeScale = 0.1f;
+				Time.timeScale = 0.1f;
 			}
 			// Lifetime kill tally kept in PlayerPrefs, counted only while the player is alive.
 			if (!CarScript.dead)
@@ -167,7 +167,7 @@ public class Enemy : MonoBehaviour
 	public virtual void OnDisable()
 	{
 		// Ends the slow motion that Die may have started.
-		UnityEngine.Time.timeScale = 1;
+		Time.timeScale = 1;
 	}
 	
 	public virtual void FixedUpdate()
@@ -182,14 +182,14 @@ public class Enemy : MonoBehaviour
 			// Damps vertical and angular motion toward zero so hits do not leave the bike bouncing
 			// or spinning.
 			Vector3 velocity2 = rb.velocity;
-			velocity2.y = UnityEngine.Mathf.Lerp(rb.velocity.y, 0, UnityEngine.Time.deltaTime * 10);
+			velocity2.y = Mathf.Lerp(rb.velocity.y, 0, Time.deltaTime * 10);
 			rb.velocity = velocity2;
-			rb.angularVelocity = UnityEngine.Vector3.Lerp(rb.angularVelocity, UnityEngine.Vector3.zero, UnityEngine.Time.deltaTime * 10);
+			rb.angularVelocity = Vector3.Lerp(rb.angularVelocity, Vector3.zero, Time.deltaTime * 10);
 		}
 		else
 		{
 			// While dead, keeps adding backward velocity so the wreck drops behind the player.
-			rb.AddForce(UnityEngine.Vector3.back * 500 * UnityEngine.Time.deltaTime, UnityEngine.ForceMode.VelocityChange);
+			rb.AddForce(Vector3.back * 500 * Time.deltaTime, ForceMode.VelocityChange);
 		}
 	}
 	
@@ -198,20 +198,20 @@ public class Enemy : MonoBehaviour
 		if (!dead)
 		{
 			Vector3 position = t.position;
-			position.y = UnityEngine.Mathf.Lerp(t.position.y, 1, UnityEngine.Time.deltaTime * 5);
+			position.y = Mathf.Lerp(t.position.y, 1, Time.deltaTime * 5);
 			t.position = position;
 			// Eases toward the motor's z, so the enemy keeps pace with the player.
 			Vector3 position2 = t.position;
-			position2.z = UnityEngine.Mathf.Lerp(t.position.z, motor.position.z, UnityEngine.Time.deltaTime * 2.5f);
+			position2.z = Mathf.Lerp(t.position.z, motor.position.z, Time.deltaTime * 2.5f);
 			t.position = position2;
 			// Banks up to 45 degrees toward the side it is steering to.
 			Vector3 eulerAngles = t.eulerAngles;
-			eulerAngles.z = UnityEngine.Mathf.LerpAngle(t.eulerAngles.z, newStrafeDir * 45, UnityEngine.Time.deltaTime);
+			eulerAngles.z = Mathf.LerpAngle(t.eulerAngles.z, newStrafeDir * 45, Time.deltaTime);
 			t.eulerAngles = eulerAngles;
 			// The chase direction is -1 or +1 (0 only when x matches exactly) and is smoothed
 			// slowly into strafeDir.
-			newStrafeDir = (int)UnityEngine.Mathf.Sign(motor.position.x - t.position.x);
-			strafeDir = UnityEngine.Mathf.Lerp(strafeDir, newStrafeDir, UnityEngine.Time.deltaTime * 0.5f);
+			newStrafeDir = (int)Mathf.Sign(motor.position.x - t.position.x);
+			strafeDir = Mathf.Lerp(strafeDir, newStrafeDir, Time.deltaTime * 0.5f);
 		}
 		else
 		{

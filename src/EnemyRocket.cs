@@ -73,9 +73,9 @@ public class EnemyRocket : MonoBehaviour
 	{
 		// Launch phase under physics; after one second it becomes kinematic and flies by Translate
 		// only.
-		rb.AddForce(new Vector3(0, UnityEngine.Random.Range(0.75f, 1.25f), UnityEngine.Random.Range(0.5f, 1f)) * 15, UnityEngine.ForceMode.Impulse);
+		rb.AddForce(new Vector3(0, UnityEngine.Random.Range(0.75f, 1.25f), UnityEngine.Random.Range(0.5f, 1f)) * 15, ForceMode.Impulse);
 		rb.AddTorque(Vector3.left * UnityEngine.Random.Range(250, 500));
-		yield return new UnityEngine.WaitForSeconds(1);
+		yield return new WaitForSeconds(1);
 		transform.rotation = Quaternion.identity;
 		tr.time = 1;
 		rb.useGravity = false;
@@ -105,10 +105,10 @@ public class EnemyRocket : MonoBehaviour
 				}
 			}
 			// Turning grows sharper over time, so the rocket converges on the fixed aim point.
-			damping += UnityEngine.Time.deltaTime * 2.5f;
-			t.Translate(Vector3.forward * UnityEngine.Time.deltaTime * speed);
+			damping += Time.deltaTime * 2.5f;
+			t.Translate(Vector3.forward * Time.deltaTime * speed);
 			Quaternion to = Quaternion.LookRotation(targetPos - t.position);
-			t.rotation = UnityEngine.Quaternion.Slerp(t.rotation, to, UnityEngine.Time.deltaTime * damping);
+			t.rotation = Quaternion.Slerp(t.rotation, to, Time.deltaTime * damping);
 		}
 	}
 	
@@ -125,15 +125,15 @@ public class EnemyRocket : MonoBehaviour
 		// Lateral miss distance truncated to an int; 0 means the player is still in the aimed
 		// lane.
 		int num = (int)(target.position.x - targetPos.x);
-		if (UnityEngine.Mathf.Abs(num) > 0)
+		if (Mathf.Abs(num) > 0)
 		{
 			// A miss rocks the camera away from the side of the blast.
-			CameraScript.zAngle += UnityEngine.Random.Range(25, 75) * UnityEngine.Mathf.Sign(num);
+			CameraScript.zAngle += UnityEngine.Random.Range(25, 75) * Mathf.Sign(num);
 		}
 		if (num == 0)
 		{
 			// A direct hit kills the player only within 5 units.
-			if (UnityEngine.Vector3.Distance(t.position, target.position) < 5)
+			if (Vector3.Distance(t.position, target.position) < 5)
 			{
 				CameraScript.player.gameObject.SendMessage("Death");
 			}

@@ -32,9 +32,9 @@ public class FPS : MonoBehaviour
 	{
 		// Unscaled time counts real time, so slow motion does not stretch the interval and a
 		// paused game (time scale zero) still updates the readout.
-		timeleft -= UnityEngine.Time.unscaledDeltaTime;
+		timeleft -= Time.unscaledDeltaTime;
 		// Each frame's rate in real time, before it is averaged.
-		accum += 1 / UnityEngine.Time.unscaledDeltaTime;
+		accum += 1 / Time.unscaledDeltaTime;
 		frames++;
 		if (!(timeleft > 0))
 		{

@@ -64,7 +64,7 @@ public class MotorEnemy : MonoBehaviour
 				position.x = bolide.transform.position.x + UnityEngine.Random.Range(-2, 2) * 10;
 				transform.position = position;
 			}
-			yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, 1f));
+			yield return new WaitForSeconds(UnityEngine.Random.Range(0.1f, 1f));
 		}
 	}
 	
@@ -87,7 +87,7 @@ public class MotorEnemy : MonoBehaviour
 	public virtual void OnDrawGizmos()
 	{
 		Gizmos.color = Color.red;
-		Gizmos.DrawWireCube(transform.position, UnityEngine.Vector3.one);
+		Gizmos.DrawWireCube(transform.position, Vector3.one);
 	}
 	
 	public virtual void Main()

@@ -174,11 +174,11 @@ public class MotorScript : MonoBehaviour
 			// Speed grows per 15 s of level time: 5 per step below level 6 and 2.5 from level 6
 			// up. Recent lane changes add 30 per unit of engine. For example, level 0 at 31 s with
 			// engine 0 gives 68 + 2 × 5 = 78.
-			speed = startSpeed + UnityEngine.Mathf.FloorToInt(TimerScript.lvlTimer / 15) * 5 + UnityEngine.Mathf.Abs(engine) * 30;
+			speed = startSpeed + Mathf.FloorToInt(TimerScript.lvlTimer / 15) * 5 + Mathf.Abs(engine) * 30;
 		}
 		else
 		{
-			speed = startSpeed + UnityEngine.Mathf.FloorToInt(TimerScript.lvlTimer / 15) * 2.5f + UnityEngine.Mathf.Abs(engine) * 30;
+			speed = startSpeed + Mathf.FloorToInt(TimerScript.lvlTimer / 15) * 2.5f + Mathf.Abs(engine) * 30;
 		}
 		if (!blocked)
 		{
@@ -234,13 +234,13 @@ public class MotorScript : MonoBehaviour
 		}
 		else
 		{
-			engine = Mathf.Lerp(engine, 0, UnityEngine.Time.deltaTime * 5);
+			engine = Mathf.Lerp(engine, 0, Time.deltaTime * 5);
 		}
 		// Visual roll of 90 degrees per unit of h.
 		Vector3 eulerAngles = tr.eulerAngles;
 		eulerAngles.z = h * 90;
 		tr.eulerAngles = eulerAngles;
-		h = UnityEngine.Mathf.Lerp(h, newH, UnityEngine.Time.deltaTime * 5);
+		h = Mathf.Lerp(h, newH, Time.deltaTime * 5);
 		if (CarScript.tablet)
 		{
 			Touch_Control();

@@ -51,9 +51,9 @@ public class RocketScript : MonoBehaviour
 		// has been reset.
 		yield return null;
 		PlaySound(0);
-		rb.AddForce(new Vector3(UnityEngine.Random.Range(-10, 10), 7.5f, UnityEngine.Random.Range(1f, 2.5f)), UnityEngine.ForceMode.Impulse);
-		rb.AddTorque(UnityEngine.Vector3.one * UnityEngine.Random.Range(-360, 360), UnityEngine.ForceMode.VelocityChange);
-		yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.75f, 1f));
+		rb.AddForce(new Vector3(UnityEngine.Random.Range(-10, 10), 7.5f, UnityEngine.Random.Range(1f, 2.5f)), ForceMode.Impulse);
+		rb.AddTorque(Vector3.one * UnityEngine.Random.Range(-360, 360), ForceMode.VelocityChange);
+		yield return new WaitForSeconds(UnityEngine.Random.Range(0.75f, 1f));
 		// With no active target after the pop-up, it explodes instead of homing.
 		if (!target.gameObject.activeInHierarchy)
 		{
@@ -74,15 +74,15 @@ public class RocketScript : MonoBehaviour
 	{
 		if (follow)
 		{
-			timer += UnityEngine.Time.deltaTime;
-			damping += UnityEngine.Time.deltaTime * 10;
-			t.Translate(UnityEngine.Vector3.forward * UnityEngine.Time.deltaTime * speed);
+			timer += Time.deltaTime;
+			damping += Time.deltaTime * 10;
+			t.Translate(Vector3.forward * Time.deltaTime * speed);
 			// The null check guards only the steering. The target is dereferenced again just below
 			// and in Activate.
 			if (target != null)
 			{
 				Quaternion to = Quaternion.LookRotation(target.position - t.position);
-				t.rotation = UnityEngine.Quaternion.Slerp(t.rotation, to, UnityEngine.Time.deltaTime * damping);
+				t.rotation = Quaternion.Slerp(t.rotation, to, Time.deltaTime * damping);
 			}
 		}
 		// Lifetime is 2.5 s of homing. It also dies once the target reaches z of 5 or more.
