@@ -8,7 +8,7 @@ public class BridgeScript : MonoBehaviour
 	private int index;
 
 	[NonSerialized]
-	public static bool t;
+	public static bool once;
 
 	public GameObject[] letters;
 
@@ -47,12 +47,12 @@ public class BridgeScript : MonoBehaviour
 
 	public virtual void Start()
 	{
-		// t is static and survives scene loads, so the logo plays once per run. Later visits go
+		// once is static and survives scene loads, so the logo plays once per run. Later visits go
 		// straight on.
-		if (!BridgeScript.t)
+		if (!BridgeScript.once)
 		{
 			index = -1;
-			BridgeScript.t = true;
+			BridgeScript.once = true;
 			StartCoroutine_Auto(Logo());
 		}
 		else

@@ -139,11 +139,11 @@ public void Start () {
 
             if(!MotorScript.blocked) {
 
-            float div =0.5f;
+            float alpha =0.5f;
 
             Color color=rocket_img.color;
 
-            color.a=div;
+            color.a=alpha;
 
             rocket_img.color=color;
 
@@ -337,7 +337,7 @@ public void Start () {
 
 
 
-          float div;
+          float alpha;
 
           
 
@@ -345,11 +345,11 @@ public void Start () {
           // taking input otherwise. It uses unscaled time so the fade runs during slow motion.
           if(!dead  && target.activeInHierarchy && !MotorScript.blocked && CameraScript.on) {
 
-              div =Mathf.MoveTowards(rocket_img.color.a,1,Time.unscaledDeltaTime*5);
+              alpha =Mathf.MoveTowards(rocket_img.color.a,1,Time.unscaledDeltaTime*5);
 
               Color color=rocket_img.color;
 
-            color.a=div;
+            color.a=alpha;
 
             rocket_img.color=color;
 
@@ -361,10 +361,10 @@ public void Start () {
 
               else {
 
-                   div =Mathf.MoveTowards(rocket_img.color.a,0,Time.unscaledDeltaTime*5);
+                   alpha =Mathf.MoveTowards(rocket_img.color.a,0,Time.unscaledDeltaTime*5);
 
               Color color=rocket_img.color;
-            color.a=div;
+            color.a=alpha;
             rocket_img.color=color;
 
               rocket_cg.interactable=false;

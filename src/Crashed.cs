@@ -331,12 +331,12 @@ public class Crashed : MonoBehaviour
 	// Affiche le record du level en cours
 	public void PlayerScore()
 	{
-		// min is the whole seconds and sec is the hundredths, each padded to two digits. For
-		// example 7.05 gives min 7, sec 5, shown as "07:05".
-		var min = Mathf.Floor(old_time);
-		var sec = Mathf.Floor(old_time * 100) - (min * 100); string diz_sec = null; if (sec >= 10) diz_sec = ""; else diz_sec = "0"; string diz_min = null; if (min >= 10) diz_min = ""; else diz_min = "0";
-		var new_min = Mathf.Floor(new_time);
-		var new_sec = Mathf.Floor(new_time * 100) - (new_min * 100); string new_diz_sec = null; if (new_sec >= 10) new_diz_sec = ""; else new_diz_sec = "0"; string new_diz_min = null; if (new_min >= 10) new_diz_min = ""; else new_diz_min = "0";
+		// sec is the whole seconds and hund the hundredths, each padded to two digits. For
+		// example 7.05 gives sec 7, hund 5, shown as "07:05".
+		var sec = Mathf.Floor(old_time);
+		var hund = Mathf.Floor(old_time * 100) - (sec * 100); string diz_hund = null; if (hund >= 10) diz_hund = ""; else diz_hund = "0"; string diz_sec = null; if (sec >= 10) diz_sec = ""; else diz_sec = "0";
+		var new_sec = Mathf.Floor(new_time);
+		var new_hund = Mathf.Floor(new_time * 100) - (new_sec * 100); string new_diz_hund = null; if (new_hund >= 10) new_diz_hund = ""; else new_diz_hund = "0"; string new_diz_sec = null; if (new_sec >= 10) new_diz_sec = ""; else new_diz_sec = "0";
 
 		// Premier niveau non fini si pas 7.50sc
 		if (TitleScript.levelIndex == 0 && new_time < 7.5f)
@@ -348,13 +348,13 @@ public class Crashed : MonoBehaviour
 			// Nouveau record
 			if (!(old_time > new_time))
 			{
-				newText = "new record " + new_diz_min + new_min + ":" + new_diz_sec + new_sec;
+				newText = "new record " + new_diz_sec + new_sec + ":" + new_diz_hund + new_hund;
 				newRec = true;
 			}
 			// Ancien record
 			else
 			{
-				newText = "time " + new_diz_min + new_min + ":" + new_diz_sec + new_sec + "<color=cyan>/" + diz_min + min + ":" + diz_sec + sec + "</color>"; // Nouvelle m/s
+				newText = "time " + new_diz_sec + new_sec + ":" + new_diz_hund + new_hund + "<color=cyan>/" + diz_sec + sec + ":" + diz_hund + hund + "</color>"; // Nouvelle m/s
 			}
 		}
 	}
@@ -370,15 +370,15 @@ public class Crashed : MonoBehaviour
 		CameraScript.tc = Color.gray;
 		shakeMgt += UnityEngine.Random.Range(0, 0.25f);
 
-		Transform t = hit.transform;
+		Transform hit_obj = hit.transform;
 		// Green marks the letter already selected, so a second tap on it plays. Another level
 		// quits to that level, and the current level goes through AD and replays.
-		if (t.GetComponent<Renderer>().materials[0].color == Color.green)
+		if (hit_obj.GetComponent<Renderer>().materials[0].color == Color.green)
 		{
 			PlaySound(1);
 			for (y = 0; y < letters.Length; y++)
 			{
-				if (t == letters[y])
+				if (hit_obj == letters[y])
 				{
 					if (y != current)
 					{
@@ -396,7 +396,7 @@ public class Crashed : MonoBehaviour
 		}
 
 		// Gray marks a selected locked letter. Tapping it again only replays the reveal.
-		if (t.GetComponent<Renderer>().materials[0].color == Color.gray)
+		if (hit_obj.GetComponent<Renderer>().materials[0].color == Color.gray)
 		{
 			StartCoroutine(Refresh());
 		}
@@ -439,7 +439,7 @@ public class Crashed : MonoBehaviour
 					}
 				}
 
-				if (t == letters[y])
+				if (hit_obj == letters[y])
 				{
 					PlaySound(2);
 					Side_Menu(true);
@@ -465,9 +465,9 @@ public class Crashed : MonoBehaviour
 							if (y == current) newText = "^\ncurrent";
 							else
 							{
-								var min = Mathf.Floor(best);
-								var sec = Mathf.Floor(best * 100) - (min * 100); string diz_sec = null; if (sec >= 10) diz_sec = ""; else diz_sec = "0"; string diz_min = null; if (min >= 10) diz_min = ""; else diz_min = "0";
-								newText = "^\nbest " + diz_min + min + ":" + diz_sec + sec;
+								var sec = Mathf.Floor(best);
+								var hund = Mathf.Floor(best * 100) - (sec * 100); string diz_hund = null; if (hund >= 10) diz_hund = ""; else diz_hund = "0"; string diz_sec = null; if (sec >= 10) diz_sec = ""; else diz_sec = "0";
+								newText = "^\nbest " + diz_sec + sec + ":" + diz_hund + hund;
 							}
 						}
 						// Sinon

@@ -157,9 +157,9 @@ public class Enemy : MonoBehaviour
 			// Lifetime kill tally kept in PlayerPrefs, counted only while the player is alive.
 			if (!CarScript.dead)
 			{
-				int @int = PlayerPrefs.GetInt("Enemy");
-				@int++;
-				PlayerPrefs.SetInt("Enemy", @int);
+				int kills = PlayerPrefs.GetInt("Enemy");
+				kills++;
+				PlayerPrefs.SetInt("Enemy", kills);
 			}
 		}
 	}

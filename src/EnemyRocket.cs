@@ -124,13 +124,13 @@ public class EnemyRocket : MonoBehaviour
 		CameraScript.shakeMgt = 2;
 		// Lateral miss distance truncated to an int; 0 means the player is still in the aimed
 		// lane.
-		int num = (int)(target.position.x - targetPos.x);
-		if (Mathf.Abs(num) > 0)
+		int miss = (int)(target.position.x - targetPos.x);
+		if (Mathf.Abs(miss) > 0)
 		{
 			// A miss rocks the camera away from the side of the blast.
-			CameraScript.zAngle += UnityEngine.Random.Range(25, 75) * Mathf.Sign(num);
+			CameraScript.zAngle += UnityEngine.Random.Range(25, 75) * Mathf.Sign(miss);
 		}
-		if (num == 0)
+		if (miss == 0)
 		{
 			// A direct hit kills the player only within 5 units.
 			if (Vector3.Distance(t.position, target.position) < 5)

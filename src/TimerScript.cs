@@ -42,10 +42,10 @@ public class TimerScript : MonoBehaviour
 
 	[NonSerialized] public static bool slowDown;
 
-	int minutes;
 	int seconds;
+	int hundredths;
+	string h;
 	string s;
-	string m;
 	string text;
 
 	Vector3 screenPos;
@@ -358,15 +358,15 @@ public class TimerScript : MonoBehaviour
 
 	public void Text()
 	{
-		// The minutes field holds whole seconds and seconds holds hundredths, e.g. 12.345 s shows
-		// as "12:34".
-		minutes = Mathf.FloorToInt(lvlTimer);
-		seconds = Mathf.FloorToInt(lvlTimer * 100) - minutes * 100;
+		// Whole seconds, then hundredths, each padded to two digits, e.g. 12.345 s shows as
+		// "12:34".
+		seconds = Mathf.FloorToInt(lvlTimer);
+		hundredths = Mathf.FloorToInt(lvlTimer * 100) - seconds * 100;
 
+		if (hundredths < 10) h = "0"; else h = null;
 		if (seconds < 10) s = "0"; else s = null;
-		if (minutes < 10) m = "0"; else m = null;
 
-		text = m + minutes + ":" + s + seconds;
+		text = s + seconds + ":" + h + hundredths;
 	}
 
 	public void Shake()

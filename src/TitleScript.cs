@@ -545,20 +545,20 @@ public class TitleScript : MonoBehaviour {
 					string recordName = "NewRecord" + i;
 					float record = PlayerPrefs.GetFloat (recordName);
 
-					// The record is read as minutes before the point and hundredths after it, e.g.
-					// 1.07 gives minutes 1 and seconds 7, shown as "1:07".
-					float minutes = Mathf.Floor (record);
-					float seconds = Mathf.Floor (record * 100f) - minutes * 100f;
+					// The record is shown as whole seconds and hundredths, e.g. 1.07 gives seconds 1
+					// and hundredths 7, shown as "1:07".
+					float seconds = Mathf.Floor (record);
+					float hundredths = Mathf.Floor (record * 100f) - seconds * 100f;
 
-					string sec = null;
+					string pad = null;
 					// Values under 10 get a leading zero so the two digits line up.
-					if (seconds >= 10)
-						sec = null;
+					if (hundredths >= 10)
+						pad = null;
 					else
-						sec = "0";
+						pad = "0";
 
 					if (record != 0)
-						newText = "^\nbest " + minutes + ":" + sec + seconds;
+						newText = "^\nbest " + seconds + ":" + pad + hundredths;
 					else {
 						if (progressInt == 0)
 							newText = "^\nand again";
