@@ -243,7 +243,7 @@ public class TitleScript : MonoBehaviour {
 
 		yield return new WaitForSeconds (0.25f);
 
-		for (int i = 6; i > -1; i--) {
+		for (int i = letters.Length - 1; i > -1; i--) {
 			PlaySound (Random.Range (0, 2));
 
 			letters [i].localPosition = new Vector3 (letters [i].localPosition.x, 0.5f, letters [i].localPosition.z);
@@ -280,7 +280,7 @@ public class TitleScript : MonoBehaviour {
 		text.color = Color.white;
 		c.orthographicSize = 0.1f;
 
-		for (int i = 6; i > -1; i -= 1) {
+		for (int i = letters.Length - 1; i > -1; i -= 1) {
 			letters [i].eulerAngles = new Vector3 (0f, 180f, 0f) + offset;
 			rend [i].materials [1].color = Color.white;
 
@@ -363,7 +363,7 @@ public class TitleScript : MonoBehaviour {
 
 		offset = new Vector3 (xOffset, yOffset);
 
-		for (int i = 6; i > -1; i--) {
+		for (int i = letters.Length - 1; i > -1; i--) {
 			PlaySound (Random.Range (0, 2));
 
 			letters [i].eulerAngles = new Vector3 (0f, 180f, 0f);
@@ -448,7 +448,7 @@ public class TitleScript : MonoBehaviour {
 
 			material.SetColor ("_TintColor", Color.black);
 
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < letters.Length; i++)
 				if (hit_obj == letters [i]) {
 					// levelIndex is static, so the chosen level survives the load of the "Bridge"
 					// scene.
@@ -465,7 +465,7 @@ public class TitleScript : MonoBehaviour {
 
 			shakeMgt = 0.5f;
 
-			for (int i = 6; i > -1; i--) {
+			for (int i = letters.Length - 1; i > -1; i--) {
 				PlaySound (Random.Range (0, 2));
 
 				if (letters [i] != hit_obj) {
@@ -484,7 +484,7 @@ public class TitleScript : MonoBehaviour {
 
 			yield return new WaitForSeconds (1f);
 
-			for (int i = 6; i > -1; i--) {
+			for (int i = letters.Length - 1; i > -1; i--) {
 				PlaySound (Random.Range (0, 2));
 
 				if (i == blinked)
@@ -503,7 +503,7 @@ public class TitleScript : MonoBehaviour {
 			yield break;
 		}
 
-		for (int i = 0; i < 7; i++) {
+		for (int i = 0; i < letters.Length; i++) {
 			// This condition holds for every colour, so every letter is always recoloured from its
 			// progress and record before the tapped one is highlighted.
 			if (rend [i].materials [0].color != new Color (0f, 0.9f, 0f) || rend [i].materials [0].color != Color.gray) {
